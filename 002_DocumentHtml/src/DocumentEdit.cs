@@ -2,7 +2,7 @@ using System;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 
-using vs.Authentication;
+using cylaria.Authentication;
 using cylaria.Core;
 using FreeTextBoxControls;
 

@@ -3,7 +3,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 
 using cylaria.Core;
-using vs.Authentication;
+using cylaria.Authentication;
 using FreeTextBoxControls;
 
 namespace DocumentHtml

@@ -1,7 +1,7 @@
 using System;
 using System.Web;
 using cylaria.Core;
-using vs.Authentication;
+using cylaria.Authentication;
 namespace downloads
 {
 	/// <summary>

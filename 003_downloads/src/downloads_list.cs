@@ -3,7 +3,7 @@ using System.Data;
 using System.Xml;
 
 using cylaria.Core;
-using vs.Authentication;
+using cylaria.Authentication;
 
 namespace downloads
 {

@@ -1,6 +1,6 @@
 using System;
 using cylaria.Core;
-using vs.Authentication;
+using cylaria.Authentication;
 
 namespace downloads
 {

@@ -286,11 +286,11 @@ namespace Forum
 
         public static bool EditMemberInfoRight(string dataUserName)
         {
-            bool IsAdmin = vs.Authentication.Authenticate.IsEditor;
+            bool IsAdmin = cylaria.Authentication.Authenticate.IsEditor;
             if (IsAdmin) return true;
             else
             {
-                if (vs.Authentication.Authenticate.UserName == dataUserName) return true;
+                if (cylaria.Authentication.Authenticate.UserName == dataUserName) return true;
                 return false;
             }
         }

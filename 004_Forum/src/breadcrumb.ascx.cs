@@ -1,6 +1,6 @@
 using System;
 using System.Web;
-using vs.Authentication;
+using cylaria.Authentication;
 using cylaria.Core;
 using System.Data;
 

@@ -2,7 +2,7 @@ using System;
 using System.Data;
 using System.Web;
 using cylaria.Core;
-using vs.Authentication;
+using cylaria.Authentication;
 namespace Forum
 {
 	/// <summary>

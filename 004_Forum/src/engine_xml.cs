@@ -1,7 +1,7 @@
 using System;
 using System.Data;
 using cylaria.Core;
-using vs.Authentication;
+using cylaria.Authentication;
 using vs.Paging;
 using System.Xml;
 using System.Web;

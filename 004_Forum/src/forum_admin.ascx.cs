@@ -21,7 +21,7 @@ namespace Forum
         {
             try
             {
-                if (!vs.Authentication.Authenticate.IsAdmin) Response.Redirect( UrlProvider.HomeUrl );
+                if (!cylaria.Authentication.Authenticate.IsAdmin) Response.Redirect( UrlProvider.HomeUrl );
                 if (!this.Page.IsPostBack)
                 {
                     string modID = PortalUtils.CurrentModuleID;

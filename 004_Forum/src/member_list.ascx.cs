@@ -8,7 +8,7 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using cylaria.Core;
 using System.Xml;
-using vs.Authentication;
+using cylaria.Authentication;
 using vs.Paging;
 
 namespace Forum

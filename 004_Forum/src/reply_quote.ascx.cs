@@ -1,7 +1,7 @@
 using System;
 using System.Web.UI.WebControls;
 using cylaria.Core;
-using vs.Authentication;
+using cylaria.Authentication;
 using System.Web;
 
 namespace Forum

@@ -7,7 +7,7 @@ namespace Forum
     using System.Web.UI.WebControls;
     using System.Web.UI.HtmlControls;
     using cylaria.Core;
-    using vs.Authentication;
+    using cylaria.Authentication;
 
     /// <summary>
     ///		Summary description for topic_new.

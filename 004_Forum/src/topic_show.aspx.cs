@@ -4,7 +4,7 @@ using System.Web;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using cylaria.Core;
-using vs.Authentication;
+using cylaria.Authentication;
 using vs.Paging;
 using System.Xml;
 using System.Xml.Xsl;

@@ -7,6 +7,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using cylaria.Core;
+using cylaria.Log;
 using cylaria.Authentication;
 using System.Xml;
 

@@ -8,7 +8,8 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using System.Web.Configuration;
 using cylaria.Core;
-using vs.Authentication;
+using cylaria.Log;
+using cylaria.Authentication;
 
 namespace cylaria.Control
 {
