@@ -711,9 +711,8 @@ namespace cylaria.Core
 							adapter.Fill(dst, startRecord, page_size, "result");
 						cnn.Close();
 						break;
-					// This branch does not replace '@' with ':' in the statement or in the
-					// parameter names.
 					case "ora":
+						strSQL = strSQL.Replace("@",":");
 						OracleConnection cnn_ora = new OracleConnection(strConn);							//tao Connection Oracle
 						cnn_ora.Open();
 							OracleCommand cmd_ora = new OracleCommand(strSQL,cnn_ora);			//tao Command Oracle
@@ -759,9 +758,11 @@ namespace cylaria.Core
 						cnn.Close();
 						break;
 					case "ora":
+						strSQL = strSQL.Replace("@",":");
 						OracleConnection cnn_ora = new OracleConnection(strConn);							//tao Connection Oracle
 						cnn_ora.Open();
 							OracleCommand cmd_ora = new OracleCommand(strSQL,cnn_ora);			//tao Command Oracle
+							param.ParameterName = param.ParameterName.Replace("@",":");	//doi ten cho phu hop voi ORACLE
 							cmd_ora.Parameters.Add(new OracleParameter(param.ParameterName, param.Value));	//them tham so vao
 							OracleDataAdapter adapter_ora = new OracleDataAdapter(cmd_ora);		//tao Data Adapter
 							adapter_ora.Fill(dst, startRecord, page_size, "result");
@@ -806,11 +807,13 @@ namespace cylaria.Core
 						cnn.Close();
 						break;
 					case "ora":
+						strSQL = strSQL.Replace("@",":");
 						OracleConnection cnn_ora = new OracleConnection(strConn);							//tao Connection Oracle
 						cnn_ora.Open();
 							OracleCommand cmd_ora = new OracleCommand(strSQL,cnn_ora);			//tao Command Oracle
 							for (int i = 0; i < param.Length; i++ )
 							{
+								param[i].ParameterName = param[i].ParameterName.Replace("@",":");	//doi ten cho phu hop voi ORACLE
 								cmd_ora.Parameters.Add(new OracleParameter(param[i].ParameterName, param[i].Value));	//them tham so vao
 							}
 							OracleDataAdapter adapter_ora = new OracleDataAdapter(cmd_ora);		//tao Data Adapter
@@ -857,12 +860,14 @@ namespace cylaria.Core
 						cnn.Close();
 						break;
 					case "ora":
+						strSQL = strSQL.Replace("@",":");
 						OracleConnection cnn_ora = new OracleConnection(strConn);							//tao Connection Oracle
 						cnn_ora.Open();
 							OracleCommand cmd_ora = new OracleCommand(strSQL,cnn_ora);			//tao Command Oracle
 							for (int i = 0; i < param.Count; i++ )
 							{
 								DataParameter p = (DataParameter)param[i];
+								p.ParameterName = p.ParameterName.Replace("@",":");	//doi ten cho phu hop voi ORACLE
 								cmd_ora.Parameters.Add(new OracleParameter(p.ParameterName, p.Value));	//them tham so vao
 							}
 							OracleDataAdapter adapter_ora = new OracleDataAdapter(cmd_ora);		//tao Data Adapter

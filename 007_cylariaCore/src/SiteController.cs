@@ -79,7 +79,7 @@ namespace cylaria.Core
 				// The window IDs are read first, while the SYS_Desktop and SYS_Site rows still
 				// exist, because the join depends on both and returns nothing once they are gone.
 				string sql = "SELECT SYS_Window.ID FROM SYS_Window INNER JOIN " 
-					+ " SYS_Desktop ON SYS_Window.ID = SYS_Desktop.ID INNER JOIN " 
+					+ " SYS_Desktop ON SYS_Window.DesktopID = SYS_Desktop.ID INNER JOIN " 
 					+ " SYS_Site ON SYS_Desktop.SiteName = SYS_Site.SiteName " 
 					+ " WHERE     (SYS_Site.SiteName = @SiteName)";
 
