@@ -108,6 +108,7 @@ namespace cylaria.Control
 			try 
 			{
 				if (!Request.IsAuthenticated) this.EnableViewState = false;
+				RunLogIP();
 
 				if (!Page.IsPostBack)
 				{
