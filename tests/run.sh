@@ -7,6 +7,11 @@ dotnet build -nologo -v q cylaria.slnx
 bash stubs/sqlserver/start.sh 1433
 trap 'kill "$(cat /tmp/sqlserver-standin.pid)" 2>/dev/null || true' EXIT
 runuser -u postgres -- psql -qc "DROP DATABASE IF EXISTS cylaria_test WITH (FORCE)" >/dev/null
+# The site under test: a copy of web/ on port 8091, on the test database.
+rm -rf /tmp/cylaria-test-site && cp -r web /tmp/cylaria-test-site
+sed -i 's/database=cylaria;/database=cylaria_test;/' /tmp/cylaria-test-site/web.config
+bash scripts/start.sh 8091 /tmp/cylaria-test-site
+trap 'bash scripts/stop.sh 8091; kill "$(cat /tmp/sqlserver-standin.pid)" 2>/dev/null || true' EXIT
 runner=$(ls ~/.nuget/packages/xunit.runner.console/*/tools/net48/xunit.console.exe | tail -1)
 set +e
 MONO_IOMAP=all mono "$runner" tests/cylaria.Tests/bin/Debug/cylaria.Tests.dll -noshadow | tee /tmp/xunit.log

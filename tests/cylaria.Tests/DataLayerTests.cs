@@ -43,7 +43,7 @@ namespace cylaria.Tests
 
 		public SchemaFixture()
 		{
-			LoadAppSettings();
+			Site.ResetDatabase();
 			RunScript("alvibex_setup11.sql");
 			RunScript("verysmart_setup11.sql");
 			RunScript("forum.sql");
