@@ -13,7 +13,7 @@ mkdir -p "$site/js/unikeyjs" /tmp/cylaria-mail "$run"
 cp "$top/stubs/vietuni8.js" "$site/js/unikeyjs/vietuni8.js"
 kill -0 "$(cat /tmp/sqlserver-standin.pid 2>/dev/null)" 2>/dev/null || bash "$top/stubs/sqlserver/start.sh" 1433
 bash "$top/scripts/stop.sh" "$port" 2>/dev/null || true
-MONO_IOMAP=all nohup fastcgi-mono-server4 --applications=/:"$site" --socket=unix:"$run/fcgi.sock" \
+MONO_IOMAP=all setsid nohup fastcgi-mono-server4 --applications=/:"$site" --socket=unix:"$run/fcgi.sock" \
   --logfile="$run/fcgi.log" --loglevels=Standard > "$run/fcgi.out" 2>&1 &
 echo $! > "$run/fcgi.pid"
 cat > "$run/nginx.conf" <<CONF

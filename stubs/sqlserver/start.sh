@@ -13,7 +13,7 @@ dotnet build -v q -nologo "$here/SqlServerStandIn.csproj" -o "$here/bin/out" >/d
 if [ -f /tmp/sqlserver-standin.pid ] && kill -0 "$(cat /tmp/sqlserver-standin.pid)" 2>/dev/null; then
   kill "$(cat /tmp/sqlserver-standin.pid)"; sleep 1
 fi
-nohup dotnet "$here/bin/out/SqlServerStandIn.dll" "$port" > /tmp/sqlserver-standin.log 2>&1 &
+setsid nohup dotnet "$here/bin/out/SqlServerStandIn.dll" "$port" > /tmp/sqlserver-standin.log 2>&1 &
 echo $! > /tmp/sqlserver-standin.pid
 for i in $(seq 1 30); do (exec 3<>/dev/tcp/127.0.0.1/"$port") 2>/dev/null && exit 0; sleep 1; done
 echo "the SQL Server stand-in did not start; see /tmp/sqlserver-standin.log" >&2; exit 1

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Net;
 using System.Net.Http;
 using System.Text.RegularExpressions;
@@ -15,6 +16,7 @@ namespace cylaria.Tests
 	public class Site
 	{
 		public const string Root = "http://127.0.0.1:8091";
+		public const string Folder = "/tmp/cylaria-test-site";
 		private readonly HttpClient client;
 		public string Url = "";
 
@@ -29,6 +31,7 @@ namespace cylaria.Tests
 
 		public HttpResponseMessage Send(HttpRequestMessage request)
 		{
+			if (Url != "" && request.Headers.Referrer == null) request.Headers.Referrer = new Uri(Root + Url);
 			HttpResponseMessage response = client.SendAsync(request).Result;
 			Url = response.RequestMessage.RequestUri.PathAndQuery;
 			return response;
@@ -63,11 +66,63 @@ namespace cylaria.Tests
 			return m.Value.Substring(6, m.Value.Length - 7);
 		}
 
+		public string SignIn(string userName, string password)
+		{
+			return Post("/admin.aspx?domain=user&action=login", new Dictionary<string, string> {
+				{ "txtUserName", userName }, { "txtPassword", password } }, "btnLogin");
+		}
+
 		/// <summary>
-		/// Empties the database that the site and the data tests share.
+		/// Reads the code of ImageCodeConfirm.aspx as a person would: each letter is the one whose
+		/// drawing, in the page's font on its background, looks most like the image there.
+		/// </summary>
+		public string ReadImageCode()
+		{
+			byte[] jpeg = Send(new HttpRequestMessage(HttpMethod.Get, Root + "/ImageCodeConfirm.aspx")).Content.ReadAsByteArrayAsync().Result;
+			Bitmap image = new Bitmap(new System.IO.MemoryStream(jpeg));
+			string code = "";
+			for (int k = 0; k < 4; k++)
+			{
+				string best = "";
+				double bestScore = double.MaxValue;
+				foreach (char c in "0123456789ABCDEF")
+				{
+					double score = Compare(image, code, code + c);
+					if (score < bestScore) { bestScore = score; best = code + c; }
+				}
+				code = best;
+			}
+			return code;
+		}
+
+		private static double Compare(Bitmap image, string before, string text)
+		{
+			using (Bitmap drawn = new Bitmap(image.Width, image.Height))
+			using (Graphics g = Graphics.FromImage(drawn))
+			using (Font font = new Font("Arial", 14, FontStyle.Bold))
+			{
+				g.DrawImage(Image.FromFile(System.IO.Path.Combine(SchemaFixture.SetupFolder, "../images/captcha.jpg")), 0, 0);
+				g.DrawString(text, font, Brushes.Crimson, new PointF(20, 10));
+				int from = before == "" ? 0 : 20 + (int)g.MeasureString(before, font).Width - 6;
+				int to = Math.Min(image.Width, 20 + (int)g.MeasureString(text, font).Width);
+				double sum = 0;
+				for (int x = from; x < to; x++)
+					for (int y = 0; y < image.Height; y++)
+					{
+						Color a = image.GetPixel(x, y), b = drawn.GetPixel(x, y);
+						sum += Math.Abs(a.R - b.R) + Math.Abs(a.G - b.G) + Math.Abs(a.B - b.B);
+					}
+				return sum / Math.Max(1, to - from);
+			}
+		}
+
+		/// <summary>
+		/// Empties the database that the site and the data tests share, and restarts the site so
+		/// that it forgets what it cached.
 		/// </summary>
 		public static void ResetDatabase()
 		{
+			System.IO.File.SetLastWriteTime(System.IO.Path.Combine(Folder, "web.config"), DateTime.Now);
 			SchemaFixture.LoadAppSettings();
 			DataFactory.Execute("DO $$ DECLARE t record; BEGIN FOR t IN SELECT tablename FROM pg_tables WHERE schemaname = 'public' LOOP "
 				+ "EXECUTE 'DROP TABLE ' || quote_ident(t.tablename) || ' CASCADE'; END LOOP; END $$");

@@ -47,6 +47,33 @@ namespace cylaria.Authentication
 			return user;
 		}
 
+		/// <summary>
+		/// True when the user exists and the password is right.
+		/// </summary>
+		public bool CheckLogin(string userName, string password)
+		{
+			User user = Load(userName);
+			return user != null && user.Password == Authenticate.HashPassword(password);
+		}
+
+		private const string UPDATE_USR_USERS = "UPDATE USR_Users SET Password = @Password, Fullname = @Fullname, Email = @Email" +
+			" WHERE (UserName = @UserName)";
+
+		public int Update(User user)
+		{
+			DataParameter[] param = new DataParameter[4];
+			param[0] = new DataParameter("@Password", user.Password);
+			param[1] = new DataParameter("@Fullname", user.Fullname);
+			param[2] = new DataParameter("@Email", user.Email);
+			param[3] = new DataParameter("@UserName", user.UserName);
+			return DataFactory.Execute(UPDATE_USR_USERS, param);
+		}
+
+		public DataTable LoadTable()
+		{
+			return DataFactory.SelectTable("SELECT UserName, Fullname, Email, RegistedDate, IsSuperAdmin, Staff FROM USR_Users ORDER BY UserName");
+		}
+
 		public static int CountUser()
 		{
 			return Convert.ToInt32(DataFactory.ExecuteScalar("SELECT COUNT(UserName) FROM USR_Users"));

@@ -1,0 +1,2 @@
+<%@ Control Language="C#" Inherits="cylaria.Admin.moduledesktop" %>
+<asp:PlaceHolder ID="placePortlet" runat="server" />
