@@ -134,7 +134,8 @@ namespace cylaria.Tests
 		public static void EnsureSetup()
 		{
 			SchemaFixture.LoadAppSettings();
-			if (DataFactory.ExecuteScalar("SELECT UserName FROM dbo.sysobjects o, USR_Users u WHERE o.name = 'USR_Users' AND u.UserName = 'admin'") != null) return;
+			if (DataFactory.ExecuteScalar("SELECT COUNT(name) FROM dbo.sysobjects WHERE name = 'USR_Users'").ToString() == "1"
+				&& DataFactory.ExecuteScalar("SELECT UserName FROM USR_Users WHERE UserName = 'admin'") != null) return;
 			ResetDatabase();
 			new Site().Post("/setup.aspx", new Dictionary<string, string> {
 				{ "txtTitle", "Test Portal" }, { "txtDescription", "The portal of the tests" }, { "txtUserAdmin", "admin" },
