@@ -9,7 +9,7 @@ site=$(cd "${2:-$top/web}" && pwd)
 run=/tmp/cylaria-$port
 [ -f "$top/web/bin/cylaria.Core.dll" ] || dotnet build -nologo -v q "$top/cylaria.slnx"
 [ "$site" = "$top/web" ] || cp -r "$top/web/bin" "$site/"
-mkdir -p "$site/js/unikeyjs" /tmp/cylaria-mail "$run"
+mkdir -p "$site/js/unikeyjs" "$site/upload" "$site/downloads" /tmp/cylaria-mail "$run"
 cp "$top/stubs/vietuni8.js" "$site/js/unikeyjs/vietuni8.js"
 kill -0 "$(cat /tmp/sqlserver-standin.pid 2>/dev/null)" 2>/dev/null || bash "$top/stubs/sqlserver/start.sh" 1433
 bash "$top/scripts/stop.sh" "$port" 2>/dev/null || true
@@ -32,9 +32,10 @@ http {
     location ~* \.(css|js|gif|jpg|jpeg|png|ico|htm)\$ { try_files \$uri =404; }
     location / {
       rewrite ^/\$ /default.aspx last;
+      fastcgi_split_path_info ^(.+?\.(?:aspx|ashx))(/.*)\$;
       include /etc/nginx/fastcgi_params;
       fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
-      fastcgi_param PATH_INFO "";
+      fastcgi_param PATH_INFO \$fastcgi_path_info;
       fastcgi_param HTTP_HOST \$host;
       fastcgi_pass unix:$run/fcgi.sock;
     }

@@ -3,7 +3,7 @@
 <!DOCTYPE html>
 <html>
 <head id="head" runat="server">
-<title></title>
+<title id="title" runat="server"></title>
 <asp:PlaceHolder ID="phMetaData" runat="server" />
 </head>
 <body>

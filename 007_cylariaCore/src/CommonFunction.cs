@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Net.Configuration;
 using System.Net.Mail;
+using System.Web.Configuration;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Globalization;
@@ -52,13 +54,24 @@ namespace cylaria.Core
 		/// </summary>
 		public static void SendMail(string to, string subject, string htmlBody)
 		{
+			// Mono's SmtpClient reads only part of mailSettings, so the section is applied here.
+			SmtpSection settings = (SmtpSection)WebConfigurationManager.GetSection("system.net/mailSettings/smtp");
 			MailMessage msg = new MailMessage();
+			msg.From = new MailAddress(settings.From);
 			msg.To.Add(to);
 			msg.Subject = subject;
 			msg.Body = htmlBody;
 			msg.IsBodyHtml = true;
 			msg.BodyEncoding = Encoding.UTF8;
-			new SmtpClient().Send(msg);
+			SmtpClient client = new SmtpClient();
+			client.DeliveryMethod = settings.DeliveryMethod;
+			client.PickupDirectoryLocation = settings.SpecifiedPickupDirectory.PickupDirectoryLocation;
+			if (!string.IsNullOrEmpty(settings.Network.Host))
+			{
+				client.Host = settings.Network.Host;
+				client.Port = settings.Network.Port;
+			}
+			client.Send(msg);
 		}
 
 		/// <summary>

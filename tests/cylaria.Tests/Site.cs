@@ -47,16 +47,44 @@ namespace cylaria.Tests
 		/// </summary>
 		public string Post(string path, Dictionary<string, string> fields, string button)
 		{
-			string html = Get(path);
-			Dictionary<string, string> form = new Dictionary<string, string>();
+			return Submit(Get(path), fields, button);
+		}
+
+		/// <summary>
+		/// Posts the page last opened (its html) back: the fields, then the button or, with no
+		/// button, the control that raised a postback event and its argument.
+		/// </summary>
+		public string Submit(string html, Dictionary<string, string> fields, string button, string eventTarget = null, string eventArgument = "")
+		{
+			MultipartFormDataContent form = new MultipartFormDataContent();
+			Dictionary<string, string> values = new Dictionary<string, string>();
 			foreach (Match m in Regex.Matches(html, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
-				form[m.Groups[1].Value] = HttpUtility.HtmlDecode(m.Groups[2].Value);
+				values[m.Groups[1].Value] = HttpUtility.HtmlDecode(m.Groups[2].Value);
 			foreach (KeyValuePair<string, string> field in fields)
-				form[FieldName(html, field.Key)] = field.Value;
-			form[FieldName(html, button)] = "submit";
+				values[FieldName(html, field.Key)] = field.Value;
+			if (button != null) values[FieldName(html, button)] = "submit";
+			else
+			{
+				values["__EVENTTARGET"] = Regex.Match(html, "__doPostBack\\('([^']*\\$" + eventTarget + ")'").Groups[1].Value;
+				values["__EVENTARGUMENT"] = eventArgument;
+			}
+			foreach (KeyValuePair<string, string> v in values) form.Add(new StringContent(v.Value), v.Key);
+			foreach (Tuple<string, string, byte[]> file in files)
+				form.Add(new ByteArrayContent(file.Item3), FieldName(html, file.Item1), file.Item2);
+			files.Clear();
 			HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, Root + Url);
-			request.Content = new FormUrlEncodedContent(form);
+			request.Content = form;
 			return Send(request).Content.ReadAsStringAsync().Result;
+		}
+
+		private readonly List<Tuple<string, string, byte[]>> files = new List<Tuple<string, string, byte[]>>();
+
+		/// <summary>
+		/// Chooses a file for the file field, sent with the next post.
+		/// </summary>
+		public void Choose(string field, string fileName, byte[] content)
+		{
+			files.Add(Tuple.Create(field, fileName, content));
 		}
 
 		private static string FieldName(string html, string id)

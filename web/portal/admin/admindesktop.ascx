@@ -1,0 +1,2 @@
+<%@ Control Language="C#" Inherits="cylaria.Admin.admindesktop" %>
+<asp:PlaceHolder ID="placePortlet" runat="server" />
