@@ -154,7 +154,7 @@ namespace cylaria.Control
 				if (!this.Page.IsPostBack) 
 				{
 					Random rnd = new Random();
-					string txt = Guid.NewGuid().ToString("N").Substring(0 , 5);
+					string txt = Guid.NewGuid().ToString("N").Substring(0 , 5).ToUpper();
 
 					Session["CAPTCHA"] = txt;
 					int W = 140; int H = 60;

@@ -31,7 +31,8 @@ namespace cylaria.Tests
 		private static string Panel(string html, string panel)
 		{
 			string part = html.Substring(html.IndexOf("_" + panel + "\""));
-			return part.Substring(0, part.IndexOf("</td>"));
+			int next = part.IndexOf("<td id=\"ctl00_");
+			return part.Substring(0, next < 0 ? part.IndexOf("</form>") : next);
 		}
 
 		[Fact]

@@ -70,7 +70,12 @@ namespace cylaria.Tests
 			}
 			foreach (KeyValuePair<string, string> v in values) form.Add(new StringContent(v.Value), v.Key);
 			foreach (Tuple<string, string, byte[]> file in files)
-				form.Add(new ByteArrayContent(file.Item3), FieldName(html, file.Item1), file.Item2);
+			{
+				// As a browser does, an empty choice is sent as a part with an empty file name.
+				ByteArrayContent part = new ByteArrayContent(file.Item3);
+				part.Headers.Add("Content-Disposition", "form-data; name=\"" + FieldName(html, file.Item1) + "\"; filename=\"" + file.Item2 + "\"");
+				form.Add(part);
+			}
 			files.Clear();
 			HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, Root + Url);
 			request.Content = form;
@@ -142,6 +147,15 @@ namespace cylaria.Tests
 					}
 				return sum / Math.Max(1, to - from);
 			}
+		}
+
+		/// <summary>
+		/// Installs a module through the module page unless it is installed; this site is an admin.
+		/// </summary>
+		public void Install(string moduleID, string definition)
+		{
+			if (DataFactory.ExecuteScalar("SELECT ModuleID FROM SYS_Module WHERE ModuleID = @ID", new DataParameter("@ID", moduleID)) != null) return;
+			Submit(Get("/admin.aspx?domain=module&action=list"), new Dictionary<string, string> { { "ddlDefinition", definition } }, "btnInstall");
 		}
 
 		/// <summary>
