@@ -13,7 +13,10 @@ mkdir -p "$site/js/unikeyjs" "$site/upload" "$site/downloads" /tmp/cylaria-mail 
 cp "$top/stubs/vietuni8.js" "$site/js/unikeyjs/vietuni8.js"
 kill -0 "$(cat /tmp/sqlserver-standin.pid 2>/dev/null)" 2>/dev/null || bash "$top/stubs/sqlserver/start.sh" 1433
 bash "$top/scripts/stop.sh" "$port" 2>/dev/null || true
-MONO_IOMAP=all setsid nohup fastcgi-mono-server4 --applications=/:"$site" --socket=unix:"$run/fcgi.sock" \
+# MONO_MANAGED_WATCHER=disabled: Mono would restart the site, and abort the request, as soon as
+# ForumInstall.aspx writes web.config; like ASP.NET, the request must finish first. Restart the
+# site (this script) to load a changed web.config.
+MONO_IOMAP=all MONO_MANAGED_WATCHER=disabled setsid nohup fastcgi-mono-server4 --applications=/:"$site" --socket=unix:"$run/fcgi.sock" \
   --logfile="$run/fcgi.log" --loglevels=Standard > "$run/fcgi.out" 2>&1 &
 echo $! > "$run/fcgi.pid"
 cat > "$run/nginx.conf" <<CONF

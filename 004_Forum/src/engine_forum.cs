@@ -192,6 +192,16 @@ namespace Forum
 				DataTable dt = trans.LoadPage(sql,0,1);
 				topicID=Convert.ToInt32(dt.Rows[0]["TopicID"]);
 
+				//Neu User co su dung dang ki Sign. Thi them vao human dang ki
+				sql="SELECT Sign FROM FORUM_Member WHERE UserName=@UserName";
+				DataParameter par=new DataParameter("@UserName",username);
+				DataTable userinfo=trans.Select(sql,par);
+				if (userinfo.Rows.Count>0)
+				{
+					string sign=userinfo.Rows[0]["Sign"].ToString();
+					content=content+"\r\n---\r\n"+sign;
+				}
+
 				//insert tin noi dung
 				sql="INSERT INTO FORUM_Reply " +
 					"(TopicID, Content, UserName, PostedDate, " +
@@ -209,16 +219,6 @@ namespace Forum
 				reply[5]=new DataParameter("@ModifyDate",cylaria.Core.CommonFunction.Now);
 				reply[1].NText=true;
 				trans.Execute(sql,reply);
-
-				//Neu User co su dung dang ki Sign. Thi them vao human dang ki
-				sql="SELECT Sign FROM FORUM_Member WHERE UserName=@UserName";
-				DataParameter par=new DataParameter("@UserName",username);
-				DataTable userinfo=trans.Select(sql,par);
-				if (userinfo.Rows.Count>0)
-				{
-					string sign=userinfo.Rows[0]["Sign"].ToString();
-					content=content+"\r\n---\r\n"+sign;
-				}
 
 				//Update bang FORUM_Forum;
 				sql="UPDATE FORUM_Forum " +

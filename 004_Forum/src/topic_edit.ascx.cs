@@ -45,6 +45,11 @@ namespace Forum
         {
             try
             {
+                if (!HaveRight(Convert.ToInt32(Request.QueryString["ID"])))
+                {
+                    Response.Redirect(UrlProvider.HomeUrl);
+                    return;
+                }
                 if (!this.Page.IsPostBack)
                 {
                     string ID = Request.QueryString["ID"];
@@ -86,6 +91,7 @@ namespace Forum
             try
             {
                 int TopicID = Convert.ToInt32(Request.QueryString["ID"]);
+                if (!HaveRight(TopicID)) return;
                 engine_forum eng = new engine_forum();
                 eng.DeleteTopic(TopicID);
 
@@ -103,6 +109,7 @@ namespace Forum
             try
             {
                 int TopicID = Convert.ToInt32(Request.QueryString["ID"]);
+                if (!HaveRight(TopicID)) return;
                 string currentForumID = GetForumID_by_Topic(TopicID);
                 string SQL =
                     "UPDATE FORUM_Topic SET " +

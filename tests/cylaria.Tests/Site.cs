@@ -149,6 +149,29 @@ namespace cylaria.Tests
 			}
 		}
 
+		private static string SiteTitle()
+		{
+			if (DataFactory.ExecuteScalar("SELECT COUNT(name) FROM dbo.sysobjects WHERE name = 'SYS_Site'").ToString() == "0") return "";
+			return (DataFactory.ExecuteScalar("SELECT Title FROM SYS_Site WHERE SiteName = '127.0.0.1'") ?? "").ToString();
+		}
+
+		/// <summary>
+		/// Installs the forum through ForumInstall.aspx on an emptied database: admin "admin",
+		/// password "secret".
+		/// </summary>
+		public static string InstallForum()
+		{
+			ResetDatabase();
+			return new Site().Post("/ForumInstall.aspx", new Dictionary<string, string> { { "txtHost", "127.0.0.1,1433" },
+				{ "txtDB", "cylaria_test" }, { "txtUser", "sa" }, { "txtPassword", "test" }, { "txtAdminPwd", "secret" } }, "btnInstall");
+		}
+
+		public static void EnsureForum()
+		{
+			SchemaFixture.LoadAppSettings();
+			if (SiteTitle() != "Forum VSP (VerySmart Portal Solution)") InstallForum();
+		}
+
 		/// <summary>
 		/// Installs a module through the module page unless it is installed; this site is an admin.
 		/// </summary>
@@ -164,7 +187,9 @@ namespace cylaria.Tests
 		/// </summary>
 		public static void ResetDatabase()
 		{
-			System.IO.File.SetLastWriteTime(System.IO.Path.Combine(Folder, "web.config"), DateTime.Now);
+			string top = System.IO.Path.GetFullPath(System.IO.Path.Combine(SchemaFixture.SetupFolder, "../.."));
+			System.Diagnostics.Process restart = System.Diagnostics.Process.Start("bash", top + "/scripts/start.sh 8091 " + Folder);
+			restart.WaitForExit();
 			SchemaFixture.LoadAppSettings();
 			DataFactory.Execute("DO $$ DECLARE t record; BEGIN FOR t IN SELECT tablename FROM pg_tables WHERE schemaname = 'public' LOOP "
 				+ "EXECUTE 'DROP TABLE ' || quote_ident(t.tablename) || ' CASCADE'; END LOOP; END $$");
@@ -176,8 +201,7 @@ namespace cylaria.Tests
 		public static void EnsureSetup()
 		{
 			SchemaFixture.LoadAppSettings();
-			if (DataFactory.ExecuteScalar("SELECT COUNT(name) FROM dbo.sysobjects WHERE name = 'USR_Users'").ToString() == "1"
-				&& DataFactory.ExecuteScalar("SELECT UserName FROM USR_Users WHERE UserName = 'admin'") != null) return;
+			if (SiteTitle() == "Test Portal") return;
 			ResetDatabase();
 			new Site().Post("/setup.aspx", new Dictionary<string, string> {
 				{ "txtTitle", "Test Portal" }, { "txtDescription", "The portal of the tests" }, { "txtUserAdmin", "admin" },

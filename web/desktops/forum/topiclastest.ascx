@@ -1,0 +1,2 @@
+<%@ Control Language="C#" Inherits="Forum.topic_lastest" %>
+<asp:Xml ID="xmlTransformer" runat="server" />
