@@ -19,7 +19,7 @@ namespace Forum
 			for (int i=0; i < tbTopic.Rows.Count; i++)
 			{
 				string topicUrl = "http://" + cylaria.Core.PortalUtils.SiteName + cylaria.Core.UrlProvider.DesktopUrl(topicdesk, tbTopic.Rows[i]["TopicID"].ToString());
-				XmlElement item = doc.CreateElement("url");
+				XmlElement item = doc.CreateElement("url", xmlroot.NamespaceURI);
 				cylaria.Core.CommonFunction.AddNode(doc, item, "loc", topicUrl);
 				cylaria.Core.CommonFunction.AddNode(doc, item, "lastmod", DateTime.Now.ToString("yyyy-MM-dd"));
 				cylaria.Core.CommonFunction.AddNode(doc, item, "changefreq", "daily");
@@ -37,7 +37,7 @@ namespace Forum
 			for (int i=0; i < tbForum.Rows.Count; i++)
 			{
 				string forumUrl = "http://" + cylaria.Core.PortalUtils.SiteName + cylaria.Core.UrlProvider.DesktopUrl(forumdesk, tbForum.Rows[i]["ForumID"].ToString());
-				XmlElement item = doc.CreateElement("url");
+				XmlElement item = doc.CreateElement("url", xmlroot.NamespaceURI);
 				cylaria.Core.CommonFunction.AddNode(doc, item, "loc", forumUrl);
 				cylaria.Core.CommonFunction.AddNode(doc, item, "lastmod", DateTime.Now.ToString("yyyy-MM-dd"));
 				cylaria.Core.CommonFunction.AddNode(doc, item, "changefreq", "daily");

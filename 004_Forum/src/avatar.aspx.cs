@@ -88,7 +88,7 @@ namespace Forum
                     {
                         if (IsImage(files[i]))
                         {
-                            string temp = GetFileName(files[i], '\\');
+                            string temp = GetFileName(files[i], Path.DirectorySeparatorChar);
                             arr.Add(temp);
                         }
                     }

@@ -116,7 +116,7 @@ namespace cylaria.Core
 
 		public static XmlElement AddNode(XmlDocument doc, XmlElement parent, string name, string value)
 		{
-			XmlElement node = doc.CreateElement(name);
+			XmlElement node = doc.CreateElement(name, parent.NamespaceURI);
 			node.InnerText = value;
 			parent.AppendChild(node);
 			return node;
