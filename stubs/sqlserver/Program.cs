@@ -67,7 +67,7 @@ namespace SqlServerStandIn
 					byte status;
 					byte[] msg = ReadMessage(out byte type, out status);
 					if (msg == null) break;
-					if ((status & 0x18) != 0 && transactionID != 0) EndTransaction("ROLLBACK", 10);
+					if ((status & 0x18) != 0 && transactionID != 0) EndTransaction("ROLLBACK");
 					var t = new TokenWriter();
 					switch (type)
 					{
@@ -329,8 +329,8 @@ namespace SqlServerStandIn
 						transactionID = DateTime.Now.Ticks;
 						t.EnvChangeBytes(8, BitConverter.GetBytes(transactionID), new byte[0]);
 						break;
-					case 7: t.EnvChangeBytes(9, new byte[0], BitConverter.GetBytes(transactionID)); EndTransaction("COMMIT", 9); break;
-					case 8: t.EnvChangeBytes(10, new byte[0], BitConverter.GetBytes(transactionID)); EndTransaction("ROLLBACK", 10); break;
+					case 7: t.EnvChangeBytes(9, new byte[0], BitConverter.GetBytes(transactionID)); EndTransaction("COMMIT"); break;
+					case 8: t.EnvChangeBytes(10, new byte[0], BitConverter.GetBytes(transactionID)); EndTransaction("ROLLBACK"); break;
 				}
 				t.Done(0xFD, 0, 0, 0);
 			}
@@ -340,7 +340,7 @@ namespace SqlServerStandIn
 			}
 		}
 
-		void EndTransaction(string command, int type)
+		void EndTransaction(string command)
 		{
 			transactionID = 0;
 			new NpgsqlCommand(command, pg).ExecuteNonQuery();

@@ -137,7 +137,7 @@ namespace SqlServerStandIn
 			{
 				Token tok = t[i];
 				string text = tok.Text;
-				if (tok.Kind == Kind.Param) text = Rewrite1(t, i, paramNames);
+				if (tok.Kind == Kind.Param) text = TokenText(t, i, paramNames);
 				else if (tok.Kind == Kind.Punct && tok.Text == "+" && (Prev(t, i)?.Kind == Kind.Str || Next(t, i)?.Kind == Kind.Str))
 					text = "||";
 				else if (tok.Is("INFORMATION_SCHEMA") && Next(t, i)?.Text == "." && t[i + 2].Is("TABLES"))
@@ -150,7 +150,7 @@ namespace SqlServerStandIn
 					// T-SQL's LIKE ignores case and reads [x] as the character x.
 					int end = OperandEnd(t, i + 1);
 					var operand = new StringBuilder();
-					for (int j = i + 1; j < end; j++) operand.Append(' ').Append(Rewrite1(t, j, paramNames));
+					for (int j = i + 1; j < end; j++) operand.Append(' ').Append(TokenText(t, j, paramNames));
 					text = "ILIKE dbo.tsql_like(" + operand + ")";
 					i = end - 1;
 				}
@@ -160,7 +160,7 @@ namespace SqlServerStandIn
 			statements.Add(sb.ToString().Trim());
 		}
 
-		static string Rewrite1(List<Token> t, int j, IList<string> paramNames)
+		static string TokenText(List<Token> t, int j, IList<string> paramNames)
 		{
 			Token tok = t[j];
 			if (tok.Kind == Kind.Param && paramNames != null && IndexOf(paramNames, tok.Text) >= 0) return "$" + (IndexOf(paramNames, tok.Text) + 1);

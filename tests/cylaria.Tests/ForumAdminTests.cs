@@ -20,9 +20,7 @@ namespace cylaria.Tests
 		{
 			Site.EnsureForum();
 			for (int i = 1; i <= 11; i++)
-				if (Scalar("SELECT UserName FROM USR_Users WHERE UserName = @U", P("@U", "user" + i)) == null)
-					DataFactory.Execute("INSERT INTO USR_Users (UserName, Password, Fullname, Email, RegistedDate, IsSuperAdmin, Staff) VALUES (@U, @P, @U, @E, @D, 0, @S)",
-						new DataParameter[] { P("@U", "user" + i), P("@P", cylaria.Authentication.Authenticate.HashPassword("pw")), P("@E", "user" + i + "@example.com"), P("@D", DateTime.Now.AddMinutes(-i)), P("@S", i == 1) });
+				Site.EnsureUser("user" + i, i == 1, DateTime.Now.AddMinutes(-i));
 			admin.SignIn("admin", "secret");
 		}
 

@@ -16,9 +16,7 @@ namespace cylaria.Tests
 		{
 			Site.EnsureForum();
 			foreach (string user in new string[] { "member1", "staff1", "staff2" })
-				if (Scalar("SELECT UserName FROM USR_Users WHERE UserName = @U", P("@U", user)) == null)
-					DataFactory.Execute("INSERT INTO USR_Users (UserName, Password, Fullname, Email, RegistedDate, IsSuperAdmin, Staff) VALUES (@U, @P, @U, '', @D, 0, @S)",
-						new DataParameter[] { P("@U", user), P("@P", cylaria.Authentication.Authenticate.HashPassword("pw")), P("@D", DateTime.Now), P("@S", user.StartsWith("staff")) });
+				Site.EnsureUser(user, user.StartsWith("staff"), DateTime.Now);
 		}
 
 		private static DataParameter P(string name, object value)

@@ -85,9 +85,7 @@ namespace cylaria.Tests
 		{
 			admin.Install("downloads", "downloads.xml");
 			DataFactory.Execute("DELETE FROM Downloads");
-			DataFactory.Execute("DELETE FROM USR_Users WHERE UserName = 'owner'");
-			DataFactory.Execute("INSERT INTO USR_Users (UserName, Password, Fullname, Email, RegistedDate, IsSuperAdmin, Staff) VALUES ('owner', @P, '', '', @D, 0, 0)",
-				new DataParameter[] { new DataParameter("@P", cylaria.Authentication.Authenticate.HashPassword("pw")), new DataParameter("@D", DateTime.Now) });
+			Site.EnsureUser("owner", false, DateTime.Now);
 			Site owner = new Site();
 			owner.SignIn("owner", "pw");
 

@@ -173,6 +173,17 @@ namespace cylaria.Tests
 		}
 
 		/// <summary>
+		/// Adds a user with the password "pw" and the e-mail name@example.com unless it exists.
+		/// </summary>
+		public static void EnsureUser(string userName, bool staff, DateTime registered)
+		{
+			if (DataFactory.ExecuteScalar("SELECT UserName FROM USR_Users WHERE UserName = @U", new DataParameter("@U", userName)) != null) return;
+			DataFactory.Execute("INSERT INTO USR_Users (UserName, Password, Fullname, Email, RegistedDate, IsSuperAdmin, Staff) VALUES (@U, @P, @U, @E, @D, 0, @S)",
+				new DataParameter[] { new DataParameter("@U", userName), new DataParameter("@P", cylaria.Authentication.Authenticate.HashPassword("pw")),
+					new DataParameter("@E", userName + "@example.com"), new DataParameter("@D", registered), new DataParameter("@S", staff) });
+		}
+
+		/// <summary>
 		/// Installs a module through the module page unless it is installed; this site is an admin.
 		/// </summary>
 		public void Install(string moduleID, string definition)
