@@ -66,7 +66,6 @@ namespace cylaria.Tests
 			Assert.Contains("lblContent", Panel(home, "LeftPanel"));
 			Assert.DoesNotContain("lblContent", Panel(home, "CenterPanel"));
 			DataFactory.Execute("UPDATE SYS_Window SET PanelSide = 'CenterPanel' WHERE ID = @ID", new DataParameter("@ID", window));
-			DataCache.Reset();
 			admin.Submit(admin.Get("/admin.aspx?domain=admin&action=functions"), new Dictionary<string, string>(), "btnClearCache");
 		}
 

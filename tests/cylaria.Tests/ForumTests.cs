@@ -199,7 +199,7 @@ namespace cylaria.Tests
 			int quoted = LastReply(id);
 			Site member = SignedIn("member1");
 			string topic = member.Get("/desktop/Topic/" + id + ".aspx");
-			Assert.Contains("action=fr_reply&amp;action=quote".Replace("action=fr_reply&amp;", "domain=fr_reply&amp;") + "&amp;ID=" + quoted, topic);
+			Assert.Contains("domain=fr_reply&amp;action=quote&amp;ID=" + quoted, topic);
 			string quote = member.Get("/admin.aspx?domain=fr_reply&action=quote&ID=" + quoted);
 			Assert.Contains("[quote]QuoteBoard post 1\r\n[/quote]", System.Web.HttpUtility.HtmlDecode(quote));
 			topic = member.Submit(quote, new Dictionary<string, string> { { "txtContent", "[quote]QuoteBoard post 1[/quote]I agree" } }, "btnSend");
@@ -261,7 +261,6 @@ namespace cylaria.Tests
 			Site admin = SignedIn("admin");
 			string actionID = Scalar("SELECT a.ID FROM SYS_Action a INNER JOIN SYS_Domain d ON a.DomainID = d.ID WHERE d.Keyword = 'fr_forum' AND a.Keyword = 'lastest'").ToString();
 			DataFactory.Execute("DELETE FROM SYS_Window WHERE Title = 'Latest'");
-			DataCache.Reset();
 			string home = admin.Submit(admin.Get("/desktop/Home.aspx"), new Dictionary<string, string> { { "txtTitle", "Latest" }, { "ddlAction", actionID }, { "ddlPanel", "RightPanel" } }, "btnAdd");
 			Assert.Contains("<a href=\"/desktop/Topic/" + id + "_CrumbBoard_1.aspx\">CrumbBoard 1</a>", home.Substring(home.IndexOf("_RightPanel")));
 		}
