@@ -116,9 +116,13 @@ namespace cylaria.Core
 		{
 			get
 			{
-				SiteInfo site = new SiteController().Load(SiteName);
-				string skin = (site == null || site.Skin == "") ? "default" : site.Skin;
-				return UrlProvider.RootFolder + "/skins/" + skin + "/desktop/";
+				if (Items["PortalUtils.CurrentSkinPath"] == null)
+				{
+					SiteInfo site = new SiteController().Load(SiteName);
+					string skin = (site == null || site.Skin == "") ? "default" : site.Skin;
+					Items["PortalUtils.CurrentSkinPath"] = UrlProvider.RootFolder + "/skins/" + skin + "/desktop/";
+				}
+				return Items["PortalUtils.CurrentSkinPath"].ToString();
 			}
 		}
 
