@@ -79,7 +79,7 @@ namespace Forum
             int CountPage = count / PageSize;
             if (PageSize * CountPage < count) CountPage++;
 
-            string msg = "<b>@@count<b> members";
+            string msg = "<b>@@count</b> members";
             lblMemberCount.Text = msg.Replace("@@count", count.ToString());
             return CountPage;
         }

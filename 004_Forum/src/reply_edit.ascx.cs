@@ -174,9 +174,9 @@ namespace Forum
 				int id =  Convert.ToInt32(Request.QueryString["ID"]);
 				if ( ! this.HaveRight(id.ToString()) ) return;
 				
-				ef.DeleteReply(id);
-
 				int TopicID = ef.TopicID(id);
+
+				ef.DeleteReply(id);
 				
 				string modid = PortalUtils.CurrentModuleID;
 				ModSettingController ms = new ModSettingController();

@@ -30,11 +30,6 @@ namespace cylaria.Admin
 
 		private void LoadList()
 		{
-			if (!Authenticate.IsAdmin)
-			{
-				Response.Redirect(UrlProvider.HomeUrl);
-				return;
-			}
 			pnlList.Visible = true;
 			string html = "";
 			foreach (DataRow row in DataFactory.SelectTable("SELECT * FROM SYS_Module ORDER BY ModuleID").Rows)
@@ -62,6 +57,11 @@ namespace cylaria.Admin
 
 		private void moduledesktop_Load(object sender, EventArgs e)
 		{
+			if (!Authenticate.IsAdmin)
+			{
+				Response.Redirect(UrlProvider.HomeUrl);
+				return;
+			}
 			try
 			{
 				if (Request["action"] == "setting") LoadSetting(Convert.ToInt32(Request["ID"]));

@@ -20,6 +20,7 @@ namespace cylaria.Control
 		protected DropDownList ddlPanel;
 		protected CheckBox chkFrame;
 		protected Button btnAdd;
+		protected PlaceHolder phNew;
 		protected HtmlInputHidden hidDrag;
 		protected Button btnSaveLayout;
 
@@ -42,10 +43,12 @@ namespace cylaria.Control
 		}
 
 		/// <summary>
-		/// The desktop sets PortalUtils.Panels when it loads, after this panel.
+		/// The desktop sets PortalUtils.Panels when it loads, after this panel; in drag mode it sets
+		/// none, and a new window is offered only where there are panels to put it in.
 		/// </summary>
 		protected override void OnPreRender(EventArgs e)
 		{
+			phNew.Visible = PortalUtils.Panels.Count > 0;
 			if (!Page.IsPostBack)
 				foreach (HtmlControl panel in PortalUtils.Panels) ddlPanel.Items.Add(panel.ID);
 			base.OnPreRender(e);

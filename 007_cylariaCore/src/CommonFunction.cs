@@ -76,7 +76,7 @@ namespace cylaria.Core
 
 		/// <summary>
 		/// Turns posted text into HTML: line breaks, [b] [i] [u] [quote] [img] and the smilies.
-		/// The text is taken as already escaped.
+		/// The text is taken as already escaped, so a smiley is not read from the ';' that ends an entity.
 		/// </summary>
 		public static string ToHtmlContent(string text)
 		{
@@ -88,7 +88,7 @@ namespace cylaria.Core
 			while (Regex.IsMatch(html, @"\[quote\](.*?)\[/quote\]", RegexOptions.IgnoreCase | RegexOptions.Singleline))
 				html = Regex.Replace(html, @"\[quote\](.*?)\[/quote\]", "<div class=\"quote\">$1</div>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
 			for (int i = 0; i < Smilies.GetLength(0); i++)
-				html = html.Replace(Smilies[i, 0], "<img src=\"" + UrlProvider.RootFolder + "/images/smilies/" + Smilies[i, 1] + "\" border=\"0\">");
+				html = Regex.Replace(html, @"(?<!&#?[A-Za-z0-9]+(?=;))" + Regex.Escape(Smilies[i, 0]), "<img src=\"" + UrlProvider.RootFolder + "/images/smilies/" + Smilies[i, 1] + "\" border=\"0\">");
 			return html;
 		}
 

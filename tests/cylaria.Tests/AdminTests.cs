@@ -56,6 +56,7 @@ namespace cylaria.Tests
 			Assert.Contains("CreateDragContainer(", drag);
 			Assert.Contains("getElementById('ctl01_hidDrag')", drag);
 			Assert.Contains("id=\"ctl01_hidDrag\"", drag);
+			Assert.DoesNotContain("btnAdd", drag);
 			Assert.Contains("id=\"dragdrop_module_" + window + "\"", Panel(drag, "CenterPanel"));
 
 			string others = string.Join(",", DataFactory.SelectTable("SELECT ID FROM SYS_Window WHERE DesktopID = 1 AND ID <> " + window + " AND PanelSide = 'LeftPanel' ORDER BY OrderIndex")

@@ -113,7 +113,7 @@ namespace cylaria.Tests
 			DataFactory.Execute("INSERT INTO FORUM_Member (UserName, Posts, Slogan, ImageUrl, Sign, Url) VALUES ('user2', 7, 'Always here', '', '', '')");
 			int users = Convert.ToInt32(Scalar("SELECT COUNT(UserName) FROM USR_Users"));
 			string list = new Site().Get("/admin.aspx?domain=fr_member&action=list");
-			Assert.Contains("<b>" + users + "<b> members", list);
+			Assert.Contains("<b>" + users + "</b> members", list);
 			string table = list.Substring(list.IndexOf("<table class=\"members\">"));
 			table = table.Substring(0, table.IndexOf("</table>"));
 			Assert.Equal(5, Regex.Matches(table, "<tr>").Count);

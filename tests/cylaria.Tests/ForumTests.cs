@@ -111,6 +111,7 @@ namespace cylaria.Tests
 			int id = Topic("My &lt;i&gt;first&lt;/i&gt;");
 			Assert.Equal("/desktop/Topic/" + id + ".aspx", member.Url);
 			Assert.Contains("Hello &lt;script&gt;x&lt;/script&gt; <b>you</b>", topic);
+			Assert.Contains(">My &lt;i&gt;first&lt;/i&gt;</a>", new Site().Get("/desktop/Forum/NewBoard.aspx"));
 			Assert.Equal(1, Convert.ToInt32(Scalar("SELECT TotalTopic FROM FORUM_Forum WHERE ForumID = 'NewBoard'")));
 		}
 
@@ -188,6 +189,7 @@ namespace cylaria.Tests
 			int mine = LastReply(id);
 			member.Get(url);
 			member.Post("/admin.aspx?domain=fr_reply&action=edit&ID=" + mine, new Dictionary<string, string>(), "btnDelete");
+			Assert.Equal("/desktop/Topic/" + id + ".aspx", member.Url);
 			Assert.Null(Scalar("SELECT ReplyID FROM FORUM_Reply WHERE ReplyID = @R", P("@R", mine)));
 		}
 

@@ -26,6 +26,7 @@ namespace cylaria.Tests
 			Assert.Equal("<img src=\"/upload/x.jpg\" border=\"0\">", CommonFunction.ToHtmlContent("[img]/upload/x.jpg[/img]"));
 			Assert.Equal("[img]x\" onerror=\"y[/img]", CommonFunction.ToHtmlContent("[img]x\" onerror=\"y[/img]"));
 			Assert.Equal("hi <img src=\"/images/smilies/smile.gif\" border=\"0\">", CommonFunction.ToHtmlContent("hi :)"));
+			Assert.Equal("(see &lt;a&gt;) <img src=\"/images/smilies/wink.gif\" border=\"0\">", CommonFunction.ToHtmlContent("(see &lt;a&gt;) ;)"));
 			Assert.Equal("[b]open", CommonFunction.ToHtmlContent("[b]open"));
 		}
 	}

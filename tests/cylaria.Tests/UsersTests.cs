@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
 using cylaria.Core;
 using Xunit;
 
@@ -41,6 +43,12 @@ namespace cylaria.Tests
 			DataFactory.Execute("DELETE FROM USR_Users WHERE UserName = 'reguser'");
 			Site site = new Site();
 			site.Get("/admin.aspx?domain=user&action=register");
+			for (int i = 0; i < 10; i++)
+			{
+				// One image a response: the code in the session is the one shown.
+				byte[] jpeg = site.Send(new HttpRequestMessage(HttpMethod.Get, Site.Root + "/ImageCodeConfirm.aspx")).Content.ReadAsByteArrayAsync().Result;
+				Assert.Equal(1, Enumerable.Range(0, jpeg.Length - 2).Count(k => jpeg[k] == 0xFF && jpeg[k + 1] == 0xD8 && jpeg[k + 2] == 0xFF));
+			}
 			string code = site.ReadImageCode();
 			string wrong = code == "0000" ? "1111" : "0000";
 			Assert.Contains("The code does not match the image", site.Post("/admin.aspx?domain=user&action=register", Registration("reguser", wrong), "btnRegister"));
@@ -72,7 +80,8 @@ namespace cylaria.Tests
 			Assert.Contains(settingUrl, home);
 
 			Site visitor = new Site();
-			Assert.Contains("You have not enough right to acces this action", visitor.Get(settingUrl.Replace("&amp;", "&")));
+			visitor.Get(settingUrl.Replace("&amp;", "&"));
+			Assert.Equal("/default.aspx", visitor.Url);
 
 			admin.Post(settingUrl.Replace("&amp;", "&"), new Dictionary<string, string> { { "ftbContent", "<p>Edited <b>welcome</b></p>" }, { "txtCacheTime", "300" } }, "btnSave");
 			Assert.Equal("/desktop/Home.aspx", admin.Url);

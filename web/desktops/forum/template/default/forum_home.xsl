@@ -11,7 +11,7 @@
             <td><a href="{link}"><xsl:value-of select="Name"/></a><br/><small><xsl:value-of select="Description"/></small></td>
             <td><xsl:value-of select="TotalTopic"/></td>
             <td><xsl:value-of select="TotalReply"/></td>
-            <td><xsl:if test="topic_url"><a href="{topic_url}"><xsl:value-of select="TopicName"/></a><br/>
+            <td><xsl:if test="topic_url"><a href="{topic_url}"><xsl:value-of select="TopicName" disable-output-escaping="yes"/></a><br/>
               <a href="{mem_url}"><xsl:value-of select="UserName"/></a>, <xsl:value-of select="PostedDate"/></xsl:if></td>
           </tr>
         </xsl:for-each>

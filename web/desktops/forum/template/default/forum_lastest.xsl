@@ -7,7 +7,7 @@
       <xsl:for-each select="Topic">
         <tr>
           <xsl:if test="odd"><xsl:attribute name="class">odd</xsl:attribute></xsl:if>
-          <td><xsl:if test="AlwayTop">[Pinned] </xsl:if><a href="{link}"><xsl:value-of select="TopicName"/></a>
+          <td><xsl:if test="AlwayTop">[Pinned] </xsl:if><a href="{link}"><xsl:value-of select="TopicName" disable-output-escaping="yes"/></a>
             <xsl:if test="ListPage"> <span class="pages"><xsl:value-of select="ListPage" disable-output-escaping="yes"/></span></xsl:if>
             <xsl:if test="url_admin"> <a href="{url_admin}">[edit]</a></xsl:if></td>
           <td><xsl:value-of select="TotalReply"/></td>

@@ -4,7 +4,7 @@
   <xsl:template match="/search">
     <div class="results">
       <xsl:for-each select="item">
-        <div class="result"><a href="{link}"><xsl:value-of select="TopicName"/></a>
+        <div class="result"><a href="{link}"><xsl:value-of select="TopicName" disable-output-escaping="yes"/></a>
           (<xsl:value-of select="Creator"/>, <xsl:value-of select="TopicDate"/>)
           <div class="content"><xsl:value-of select="Content" disable-output-escaping="yes"/></div>
           <small><xsl:value-of select="UserName"/>, <xsl:value-of select="PostedDate"/></small></div>
