@@ -57,16 +57,15 @@ namespace ContactUs{
 				lblMessage.Visible=true;
 				return false;
 			}
-			if(Session["CAPTCHA"]!=null)
+			string code=Session["CAPTCHA"]==null?"":Session["CAPTCHA"].ToString();
+			if(code=="" || code!=txtCodeConfirm.Text.ToUpper())
 			{
-				string code=Session["CAPTCHA"].ToString();
-				if(code!=txtCodeConfirm.Text.ToUpper())
-				{
-					lblMessage.Text="Ban phai go dung ma tren hinh";
-					lblMessage.Visible=true;
-					return false;
-				}
+				lblMessage.Text="Ban phai go dung ma tren hinh";
+				lblMessage.Visible=true;
+				return false;
 			}
+			// A code serves one message only.
+			Session.Remove("CAPTCHA");
 			return true;
 		}
 		

@@ -49,6 +49,7 @@ namespace DocumentHtml
         {
             try
             {
+                if (!Authenticate.IsAdmin) return;
                 DocumentHtmlInfo html = new DocumentHtmlInfo();
                 html.WindowID = WindowID;
                 html.Content = ftbContent.Text;

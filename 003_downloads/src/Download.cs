@@ -27,6 +27,7 @@ namespace downloads
 		{
 		
 			string dir=context.Server.MapPath(UrlProvider.RootFolder +  "/downloads");
+			if(id==null || id=="" || id.IndexOfAny(new char[]{'*','?'})>=0) return "";
 
 			string[] files=System.IO.Directory.GetFiles(dir,"*"+id+"*");
 			if(files.Length>0) return files[0];
@@ -94,7 +95,7 @@ namespace downloads
 			long fSize = file.Length;
 			
 			byte[] bBuffer = new byte[buff_Size];
-			System.IO.FileStream fDownload = new System.IO.FileStream(fileName,System.IO.FileMode.Open,System.IO.FileAccess.Read,System.IO.FileShare.Read);
+			using (System.IO.FileStream fDownload = new System.IO.FileStream(fileName,System.IO.FileMode.Open,System.IO.FileAccess.Read,System.IO.FileShare.Read))
 			while (fSize> 0)
 			{
 				if (fSize < buff_Size)
@@ -105,7 +106,6 @@ namespace downloads
 				response.Flush();
 				fSize-=buff_Size;
 			}
-			fDownload.Close();
 			response.End();
 		}
 		#endregion

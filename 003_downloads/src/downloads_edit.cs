@@ -57,10 +57,12 @@ namespace downloads {
 		{
 			try 
 			{
-				string sql="UPDATE Downloads set Description=@Description WHERE ID=@ID";
-				DataParameter[] parars=new DataParameter[2];
+				// Editors change any file; others only their own.
+				string sql="UPDATE Downloads set Description=@Description WHERE ID=@ID" + (Authenticate.IsEditor ? "" : " AND Username=@Username");
+				DataParameter[] parars=new DataParameter[3];
 				parars[0]=new DataParameter("@Description",txtDescription.Text.Trim());
 				parars[1]=new DataParameter("@ID",Request.QueryString["ID"]);
+				parars[2]=new DataParameter("@Username",Authenticate.UserName);
 				
 				DataFactory.Execute(sql,parars);
 				Response.Redirect("/");
@@ -75,6 +77,7 @@ namespace downloads {
 		{
 			try 
 			{
+				if(!Authenticate.IsEditor) return;
 				string path=downloads.Download.GetFilePath(Request.QueryString["ID"],HttpContext.Current);
 				if(System.IO.File.Exists(path))
 					System.IO.File.Delete(path);

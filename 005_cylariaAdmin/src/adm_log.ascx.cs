@@ -55,7 +55,7 @@ namespace cylaria.Admin
 		private XmlDocument GenList()
 		{
 			DateTime from, to;
-			if (cldFrom.SelectedDate >= cldTo.SelectedDate) return null;
+			if (cldFrom.SelectedDate > cldTo.SelectedDate) return null;
 			else
 			{
 				from = cldFrom.SelectedDate;

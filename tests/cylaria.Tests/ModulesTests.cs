@@ -55,11 +55,16 @@ namespace cylaria.Tests
 			Assert.Contains("Ban khong duoc bo trang ten", visitor.Post("/", Contact("", "ann@example.com", "Hello", "Hi", "x"), "btnSubmit"));
 			Assert.Contains("Ban phai go dung ma tren hinh", visitor.Post("/", Contact("Ann", "ann@example.com", "Hello", "Hi", "x"), "btnSubmit"));
 
-			// A visitor whose browser shows no images has no code to type.
+			Assert.Contains("Ban phai go dung ma tren hinh", new Site().Post("/", Contact("Ann", "ann@example.com", "Hello", "Hi", ""), "btnSubmit"));
+
 			DateTime before = DateTime.Now.AddSeconds(-1);
 			Site reader = new Site();
-			string sent = reader.Post("/", Contact("Ann <Lee>", "ann@example.com", "Question", "Line one\nLine [b]two[/b]", ""), "btnSubmit");
+			string code = "", sent = "";
+			// One code in some tens is misread; a new image is read then.
+			for (int i = 0; i < 3 && reader.Url != "/admin.aspx?domain=contactus&action=message"; i++)
+				sent = reader.Post("/", Contact("Ann <Lee>", "ann@example.com", "Question", "Line one\nLine [b]two[/b]", code = reader.ReadCaptcha()), "btnSubmit");
 			Assert.Equal("/admin.aspx?domain=contactus&action=message", reader.Url);
+			Assert.Contains("Ban phai go dung ma tren hinh", reader.Post("/", Contact("Ann", "ann@example.com", "Again", "Hi", code), "btnSubmit"));
 			Assert.Contains("Ann &lt;Lee&gt;", sent);
 			Assert.Contains("Line one<br>Line <b>two</b>", sent);
 			string[] mails = Directory.GetFiles("/tmp/cylaria-mail").Where(f => File.GetLastWriteTime(f) >= before)
@@ -112,6 +117,8 @@ namespace cylaria.Tests
 			Assert.DoesNotContain("btnDelete", edit);
 			owner.Submit(edit, new Dictionary<string, string> { { "txtDescription", "The final report" } }, "btnSave");
 			Assert.Equal("The final report", Scalar("SELECT Description FROM Downloads WHERE ID = @ID", new DataParameter("@ID", id)));
+			owner.Submit(owner.Get("/admin.aspx?domain=downloads&action=edit&ID=old1"), new Dictionary<string, string> { { "txtDescription", "Mine now" } }, "btnSave");
+			Assert.Equal("", Scalar("SELECT Description FROM Downloads WHERE ID = 'old1'"));
 
 			HttpResponseMessage file = owner.Send(new HttpRequestMessage(HttpMethod.Get, Site.Root + "/downloads.ashx?id=" + id));
 			Assert.Equal(zip, file.Content.ReadAsByteArrayAsync().Result);

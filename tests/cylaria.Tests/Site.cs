@@ -149,6 +149,102 @@ namespace cylaria.Tests
 			}
 		}
 
+		/// <summary>
+		/// Reads the code of captcha.aspx: its five letters are drawn in one font and colour on a
+		/// plain background, each from the middle of the one before, a little up or down. Letter by
+		/// letter, the one whose drawing best matches the image there is taken, in the font where
+		/// the whole code matches best.
+		/// </summary>
+		public string ReadCaptcha()
+		{
+			byte[] jpeg = Send(new HttpRequestMessage(HttpMethod.Get, Root + "/captcha.aspx")).Content.ReadAsByteArrayAsync().Result;
+			bool[,] ink = Ink(new Bitmap(new System.IO.MemoryStream(jpeg)));
+			string best = "";
+			int bestScore = int.MaxValue;
+			HashSet<string> tried = new HashSet<string>();
+			foreach (string family in new[] { "Tahoma", "Arial", "Verdana", "Times New Roman" })
+				foreach (FontStyle style in new[] { FontStyle.Regular, FontStyle.Bold, FontStyle.Italic })
+					using (Font font = new Font(family, 20, style))
+					{
+						if (!tried.Add(font.FontFamily.Name + style)) continue;
+						bool[,] drawn = new bool[140, 60];
+						string code = "";
+						float x = 12;
+						for (int k = 0; k < 5; k++)
+						{
+							int letterScore = int.MaxValue, top = 0;
+							char letter = ' ';
+							float at = x, width = 0, w;
+							for (float x1 = x; x1 < (k == 0 ? 18 : x + 1); x1++)
+								foreach (char c in "0123456789ABCDEF")
+									for (int y = 1; y <= 18; y++)
+									{
+										int score = Mismatch(ink, drawn, Glyph(font, c, x1, out w), (int)x1, y, k == 4 ? 140 : (int)(x1 + w / 2));
+										if (score < letterScore) { letterScore = score; letter = c; at = x1; top = y; width = w; }
+									}
+							bool[,] glyph = Glyph(font, letter, at, out w);
+							for (int i = 0; i < 60; i++)
+								for (int j = 0; j < 70; j++)
+									if (glyph[i, j] && (int)at - 10 + i < 140 && top - 10 + j >= 0 && top - 10 + j < 60) drawn[(int)at - 10 + i, top - 10 + j] = true;
+							code += letter;
+							x = at + width / 2;
+						}
+						int total = Mismatch(ink, drawn, new bool[60, 70], 0, 0, 140);
+						if (total < bestScore) { bestScore = total; best = code; }
+					}
+			return best;
+		}
+
+		private static bool[,] Ink(Bitmap image)
+		{
+			bool[,] ink = new bool[image.Width, image.Height];
+			int darkest = 765;
+			for (int i = 0; i < image.Width; i++)
+				for (int j = 0; j < image.Height; j++) { Color p = image.GetPixel(i, j); darkest = Math.Min(darkest, p.R + p.G + p.B); }
+			for (int i = 0; i < image.Width; i++)
+				for (int j = 0; j < image.Height; j++) { Color p = image.GetPixel(i, j); ink[i, j] = p.R + p.G + p.B < (765 + darkest) / 2; }
+			return ink;
+		}
+
+		private static readonly Dictionary<string, Tuple<bool[,], float>> glyphs = new Dictionary<string, Tuple<bool[,], float>>();
+
+		/// <summary>
+		/// The letter as the captcha draws it at x (10 pixels in from the left and the top of the
+		/// result), and its width.
+		/// </summary>
+		private static bool[,] Glyph(Font font, char letter, float x, out float width)
+		{
+			string key = font.FontFamily.Name + font.Style + letter + (x - (int)x);
+			Tuple<bool[,], float> glyph;
+			if (!glyphs.TryGetValue(key, out glyph))
+				using (Bitmap bitmap = new Bitmap(60, 70))
+				using (Graphics g = Graphics.FromImage(bitmap))
+				{
+					g.Clear(Color.White);
+					g.DrawString(letter.ToString(), font, Brushes.Black, new PointF(10 + x - (int)x, 10));
+					glyphs[key] = glyph = Tuple.Create(Ink(bitmap), g.MeasureString(letter.ToString(), font).Width);
+				}
+			width = glyph.Item2;
+			return glyph.Item1;
+		}
+
+		/// <summary>
+		/// The pixels that differ between the image and what is drawn with the glyph at (x, y):
+		/// between x and to, all of them; elsewhere, those of the glyph that are not in the image.
+		/// </summary>
+		private static int Mismatch(bool[,] ink, bool[,] drawn, bool[,] glyph, int x, int y, int to)
+		{
+			int count = 0;
+			for (int i = Math.Max(0, x - 10); i < Math.Min(140, Math.Max(to, x + 50)); i++)
+				for (int j = 0; j < 60; j++)
+				{
+					int gi = i - x + 10, gj = j - y + 10;
+					bool g = gi >= 0 && gi < 60 && gj >= 0 && gj < 70 && glyph[gi, gj];
+					if (i >= x && i < to ? ink[i, j] != (drawn[i, j] || g) : g && !ink[i, j]) count++;
+				}
+			return count;
+		}
+
 		private static string SiteTitle()
 		{
 			if (DataFactory.ExecuteScalar("SELECT COUNT(name) FROM dbo.sysobjects WHERE name = 'SYS_Site'").ToString() == "0") return "";
