@@ -12,7 +12,7 @@ namespace Forum
 		private const int MAXURL = 50000;
 		private void GenSitemapTopic(XmlDocument doc, string topicdesk)
 		{
-			string sqlSelect = "select TopicID from Forum_Topic order by ModifyDate DESC";
+			string sqlSelect = "select TopicID, ModifyDate from Forum_Topic order by ModifyDate DESC";
 			DataTable tbTopic = cylaria.Core.DataFactory.LoadPage(sqlSelect, 0, MAXURL);
 			XmlElement xmlroot = doc.DocumentElement;
 			
@@ -21,7 +21,7 @@ namespace Forum
 				string topicUrl = "http://" + cylaria.Core.PortalUtils.SiteName + cylaria.Core.UrlProvider.DesktopUrl(topicdesk, tbTopic.Rows[i]["TopicID"].ToString());
 				XmlElement item = doc.CreateElement("url", xmlroot.NamespaceURI);
 				cylaria.Core.CommonFunction.AddNode(doc, item, "loc", topicUrl);
-				cylaria.Core.CommonFunction.AddNode(doc, item, "lastmod", DateTime.Now.ToString("yyyy-MM-dd"));
+				cylaria.Core.CommonFunction.AddNode(doc, item, "lastmod", Convert.ToDateTime(tbTopic.Rows[i]["ModifyDate"]).ToString("yyyy-MM-dd"));
 				cylaria.Core.CommonFunction.AddNode(doc, item, "changefreq", "daily");
 				cylaria.Core.CommonFunction.AddNode(doc, item, "priority", "0.8");
 				xmlroot.AppendChild(item);

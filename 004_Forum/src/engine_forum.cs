@@ -188,8 +188,8 @@ namespace Forum
 			
 
 				//Lay topicID vua tao				
-				sql= "SELECT TopicID FROM FORUM_Topic ORDER BY PostedDate DESC";
-				DataTable dt = trans.LoadPage(sql,0,1);
+				sql= "SELECT TopicID FROM FORUM_Topic WHERE Creator=@Creator ORDER BY TopicID DESC";
+				DataTable dt = trans.Select(sql,new DataParameter("@Creator",username));
 				topicID=Convert.ToInt32(dt.Rows[0]["TopicID"]);
 
 				//Neu User co su dung dang ki Sign. Thi them vao human dang ki

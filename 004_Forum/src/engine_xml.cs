@@ -51,8 +51,8 @@ namespace Forum
                 CommonFunction.AddNode(doc, forum, "UserName", dt.Rows[0]["UserName"].ToString());
                 CommonFunction.AddNode(doc, forum, "mem_url", user_url);
                 DateTime dtime = Convert.ToDateTime(dt.Rows[0]["PostedDate"]);
-                CommonFunction.AddNode(doc, forum, "PostedDate", CommonFunction.ToDateString(dtime, "dd-MM-yy hh:mm"));
-                CommonFunction.AddNode(doc, forum, "TotalView", dt.Rows[0]["TotalView"].ToString());
+                CommonFunction.AddNode(doc, forum, "PostedDate", CommonFunction.ToDateString(dtime, "dd-MM-yy HH:mm"));
+                CommonFunction.AddNode(doc, forum, "TopicView", dt.Rows[0]["TotalView"].ToString());
             }
            
             return forum;
@@ -244,11 +244,11 @@ namespace Forum
                 CommonFunction.AddNode(doc, topic, "Creator", dt.Rows[i]["Creator"].ToString());
                 CommonFunction.AddNode(doc, topic, "link_creator", creator_url);
                 CommonFunction.AddNode(doc, topic, "PostedDate", 
-                    CommonFunction.ToDateString(Convert.ToDateTime(dt.Rows[i]["PostedDate"]), "dd-MM-yy hh:mm"));
+                    CommonFunction.ToDateString(Convert.ToDateTime(dt.Rows[i]["PostedDate"]), "dd-MM-yy HH:mm"));
                 CommonFunction.AddNode(doc, topic, "ModifyUser", dt.Rows[i]["ModifyUser"].ToString());
-                CommonFunction.AddNode(doc, topic, "link_creator", modify_url);
+                CommonFunction.AddNode(doc, topic, "link_modify", modify_url);
                 CommonFunction.AddNode(doc, topic, "ModifyDate", 
-                    CommonFunction.ToDateString(Convert.ToDateTime(dt.Rows[i]["ModifyDate"]), "dd-MM-yy hh:mm"));  
+                    CommonFunction.ToDateString(Convert.ToDateTime(dt.Rows[i]["ModifyDate"]), "dd-MM-yy HH:mm"));  
 
                 if (alwaytop)
                     CommonFunction.AddNode(doc, topic, "AlwayTop", "1");
@@ -329,9 +329,9 @@ namespace Forum
                 
                 CommonFunction.AddNode(doc, reply, "Content", content);
                 CommonFunction.AddNode(doc, reply, "PostedDate", 
-                    CommonFunction.ToDateString(Convert.ToDateTime(dt.Rows[i]["PostedDate"]), "dd-MM-yy hh:mm:ss"));
+                    CommonFunction.ToDateString(Convert.ToDateTime(dt.Rows[i]["PostedDate"]), "dd-MM-yy HH:mm:ss"));
                 CommonFunction.AddNode(doc, reply, "ModifyDate", 
-                    CommonFunction.ToDateString(Convert.ToDateTime(dt.Rows[i]["ModifyDate"]), "dd-MM-yy hh:mm:ss"));
+                    CommonFunction.ToDateString(Convert.ToDateTime(dt.Rows[i]["ModifyDate"]), "dd-MM-yy HH:mm:ss"));
                 CommonFunction.AddNode(doc, reply, "UserName", dt.Rows[i]["UserName"].ToString());
                 CommonFunction.AddNode(doc, reply, "Posts", dt.Rows[i]["Posts"].ToString());
                 CommonFunction.AddNode(doc, reply, "Slogan", dt.Rows[i]["Slogan"].ToString());

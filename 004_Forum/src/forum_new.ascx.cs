@@ -77,7 +77,7 @@ namespace Forum
 		{
 			try
 			{
-				this.lblCatID.Text = Request.QueryString["ID"];
+				this.lblCatID.Text = System.Web.HttpUtility.HtmlEncode(Request.QueryString["ID"]);
 			}
 			catch(Exception ex)
 			{

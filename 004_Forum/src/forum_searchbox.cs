@@ -27,7 +27,7 @@ namespace Forum
                 string desktop = GetModuleSetting("searchdesk");     
                 string UrlFormat = cylaria.Core.UrlProvider.DesktopUrl(desktop);
 
-                string SearchUrl = UrlFormat + "?w=" + txtWhat.Text.Trim();
+                string SearchUrl = UrlFormat + "?w=" + HttpUtility.UrlEncode(txtWhat.Text.Trim());
                 Response.Redirect(SearchUrl);
             }
             catch (Exception er)

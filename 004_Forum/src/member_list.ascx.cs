@@ -50,7 +50,7 @@ namespace Forum
                 CommonFunction.AddNode(doc, xmember, "UserName", userData);
                 CommonFunction.AddNode(doc, xmember, "FullName", tbl.Rows[i]["FullName"].ToString());
                 CommonFunction.AddNode(doc, xmember, "Email", email);
-                CommonFunction.AddNode(doc, xmember, "RegistedDate", RegistedDate.ToString("yyyy-MM-dd hh:mm"));
+                CommonFunction.AddNode(doc, xmember, "RegistedDate", RegistedDate.ToString("yyyy-MM-dd HH:mm"));
                 CommonFunction.AddNode(doc, xmember, "Posts", posts);
                 CommonFunction.AddNode(doc, xmember, "Slogan", tbl.Rows[i]["Slogan"].ToString());
                 CommonFunction.AddNode(doc, xmember, "ImageUrl", imageUrl);

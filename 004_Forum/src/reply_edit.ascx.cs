@@ -97,7 +97,7 @@ namespace Forum
 				{
 
 					if (Request.IsAuthenticated) LoadStaffList();
-					this.ViewState.Add("url", Request.UrlReferrer.PathAndQuery);
+					this.ViewState.Add("url", Request.UrlReferrer == null ? UrlProvider.HomeUrl : Request.UrlReferrer.PathAndQuery);
 
 					// Lay content
 					string idStr = Request.QueryString["ID"];
@@ -200,6 +200,7 @@ namespace Forum
 		{
 			try
 			{
+				if (!Authenticate.IsEditor) return;
 				int id =  Convert.ToInt32(Request.QueryString["ID"]);
 				string staffName = (ddlStaff.SelectedValue ?? "").Replace("'", "''");
 				string sql = "UPDATE Forum_Reply Set UserName='" + staffName + "' WHERE ReplyID=" + id;

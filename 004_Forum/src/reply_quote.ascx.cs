@@ -80,7 +80,7 @@ namespace Forum
 					if(!current)
 						Response.Redirect(UrlProvider.HomeUrl);
 					
-					this.ViewState.Add("url", Request.UrlReferrer.PathAndQuery);
+					this.ViewState.Add("url", Request.UrlReferrer == null ? UrlProvider.HomeUrl : Request.UrlReferrer.PathAndQuery);
 
 					// Lay content
 					engine_forum ef = new engine_forum();

@@ -13,7 +13,8 @@ namespace Forum
         {
             XmlElement item = doc.CreateElement("item");
 
-            string pubDate = d.DayOfWeek.ToString().Substring(0, 3) + ", " + d.ToString("dd MMM yyyy HH:mm:ss") + " GMT";
+            d = d.ToUniversalTime();
+            string pubDate = d.DayOfWeek.ToString().Substring(0, 3) + ", " + d.ToString("dd MMM yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + " GMT";
             CommonFunction.AddNode(doc, item, "link", link);
             CommonFunction.AddNode(doc, item, "title", title);
             CommonFunction.AddNode(doc, item, "description", desc);

@@ -76,7 +76,7 @@ namespace Forum
 
                     }
                     this.btnDelete.Attributes["onclick"] = "if(!confirm('Ban co chac chan xoa?')) {return false;};";
-                    this.ViewState["url"] = Request.UrlReferrer.PathAndQuery;
+                    this.ViewState["url"] = Request.UrlReferrer == null ? UrlProvider.HomeUrl : Request.UrlReferrer.PathAndQuery;
                 }
 
             }
@@ -123,6 +123,7 @@ namespace Forum
                 par[3] = new DataParameter("@ForumID", this.ddlForum.SelectedValue);
                 par[4] = new DataParameter("@TopicID", TopicID);
                 DataFactory.Execute(SQL, par);
+                DataCache.RemoveCache("CACHE_LATEST_TOPIC");
 
 
 

@@ -212,7 +212,7 @@ namespace Forum
                 CommonFunction.AddNode(doc, root, "link", topic_url);
                 CommonFunction.AddNode(doc, root, "TopicName", dt.Rows[i]["TopicName"].ToString());
                 CommonFunction.AddNode(doc, root, "PostedDate", 
-                    CommonFunction.ToDateString(Convert.ToDateTime(dt.Rows[i]["PostedDate"]), "dd-MM-yy hh:mm"));
+                    CommonFunction.ToDateString(Convert.ToDateTime(dt.Rows[i]["PostedDate"]), "dd-MM-yy HH:mm"));
                 doc.DocumentElement.AppendChild(root);
             }
             return doc;

@@ -92,6 +92,7 @@ namespace cylaria.Tests
 			Assert.Contains("ForumID is not valided", NewBoard("Help me", "1"));
 			Assert.Contains("ForumID is exist", NewBoard("VSPForum", "1"));
 			Assert.Contains("You have to enter a number", NewBoard("Help", "x"));
+			Assert.Contains("_lblCatID\">R&amp;D</span>", admin.Get("/admin.aspx?domain=fr_forum&action=new&ID=R%26D"));
 			Assert.Null(Scalar("SELECT ForumID FROM FORUM_Forum WHERE ForumID = 'Help'"));
 			NewBoard("Help", "3");
 			Assert.Equal("/admin.aspx?domain=fr_forum&action=admin", admin.Url);

@@ -81,6 +81,11 @@ namespace cylaria.Tests
 			Assert.Contains("<td colspan=\"4\">Introduce</td>", home);
 			Assert.Contains("<a href=\"/desktop/Forum/VSPForum.aspx\">Announcements</a>", home);
 			Assert.Contains("<a href=\"/desktop/Topic/1_Welcome_to_VSP_Forum.aspx\">Welcome to VSP Forum</a>", home);
+
+			// Installed: the form changes nothing.
+			new Site().Post("/ForumInstall.aspx", new Dictionary<string, string> { { "txtHost", "127.0.0.1,1433" },
+				{ "txtDB", "other" }, { "txtUser", "sa" }, { "txtPassword", "test" }, { "txtAdminPwd", "other" } }, "btnInstall");
+			Assert.Contains("database=cylaria_test;", File.ReadAllText(Path.Combine(Site.Folder, "web.config")));
 		}
 
 		[Fact]
@@ -100,7 +105,9 @@ namespace cylaria.Tests
 		[Fact]
 		public void MemberStartsATopic()
 		{
-			Board("NewBoard", 0, 0);
+			Board("NewBoard", 1, 0);
+			// Posted in the hour before the clocks went back: dated after the new topic.
+			DataFactory.Execute("UPDATE FORUM_Topic SET PostedDate = @D WHERE ForumID = 'NewBoard'", P("@D", DateTime.Now.AddMinutes(30)));
 			Site member = SignedIn("member1");
 			string page = member.Get("/admin.aspx?domain=fr_topic&action=new&ID=NewBoard");
 			Assert.Contains("Ban phai nhap ten chu de!", member.Submit(page, new Dictionary<string, string> { { "txtTopicName", " " }, { "txtContent", "text" } }, "btnSave"));
@@ -191,6 +198,10 @@ namespace cylaria.Tests
 			member.Post("/admin.aspx?domain=fr_reply&action=edit&ID=" + mine, new Dictionary<string, string>(), "btnDelete");
 			Assert.Equal("/desktop/Topic/" + id + ".aspx", member.Url);
 			Assert.Null(Scalar("SELECT ReplyID FROM FORUM_Reply WHERE ReplyID = @R", P("@R", mine)));
+
+			// Opened with no page before it.
+			staff.Url = "";
+			Assert.Contains("Second version", staff.Get("/admin.aspx?domain=fr_reply&action=edit&ID=" + reply));
 		}
 
 		[Fact]
@@ -206,6 +217,10 @@ namespace cylaria.Tests
 			Assert.Contains("[quote]QuoteBoard post 1\r\n[/quote]", System.Web.HttpUtility.HtmlDecode(quote));
 			topic = member.Submit(quote, new Dictionary<string, string> { { "txtContent", "[quote]QuoteBoard post 1[/quote]I agree" } }, "btnSend");
 			Assert.Contains("<div class=\"quote\">QuoteBoard post 1</div>I agree", topic);
+
+			// Opened with no page before it.
+			member.Url = "";
+			Assert.Contains("[quote]QuoteBoard post 1\r\n[/quote]", System.Web.HttpUtility.HtmlDecode(member.Get("/admin.aspx?domain=fr_reply&action=quote&ID=" + quoted)));
 		}
 
 		[Fact]
