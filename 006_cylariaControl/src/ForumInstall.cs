@@ -10,6 +10,7 @@ using cylaria.Core;
 using cylaria.Authentication;
 using System.Xml;
 using System.IO;
+using System.Text.RegularExpressions;
 
 namespace cylaria.Control
 {
@@ -58,7 +59,7 @@ namespace cylaria.Control
 			strsql = strsql.Replace("\r"," ");
 			strsql = strsql.Replace("\n"," ");
 			strsql = strsql.Replace("\t"," ");
-			strsql = strsql.Replace("GO", ";");
+			strsql = Regex.Replace(strsql, "(?<=^|\\s)GO(?=\\s|$)", ";");
 			DataFactory.Execute(strsql);
 
 			// execute forum script
@@ -67,7 +68,7 @@ namespace cylaria.Control
 			strsql = strsql.Replace("\r"," ");
 			strsql = strsql.Replace("\n"," ");
 			strsql = strsql.Replace("\t"," ");
-			strsql = strsql.Replace("GO", ";");
+			strsql = Regex.Replace(strsql, "(?<=^|\\s)GO(?=\\s|$)", ";");
 			DataFactory.Execute(strsql);
 		}
 
@@ -287,6 +288,11 @@ namespace cylaria.Control
 		{
 			try
 			{
+				if (CheckUserTableExist())
+				{
+					Response.Redirect(UrlProvider.HomeUrl);
+					return;
+				}
 				WriteWebConfig();
 				RunScript();
 				CreateAdminUser();

@@ -35,11 +35,14 @@ namespace cylaria.Control
                     Bitmap objImage = new Bitmap(Width, Height);
                     Graphics g = Graphics.FromImage(objImage);
                     g.DrawImage(DefImage, 0, 0);
+                    DefImage.Dispose();
 
                     // now draw the code string
                     System.Drawing.Font Font = new Font("Arial", 14, FontStyle.Bold);
                     PointF point = new PointF(20, 10);
                     g.DrawString(code, Font, Brushes.Crimson, point);
+                    g.Dispose();
+                    Font.Dispose();
 
 
 

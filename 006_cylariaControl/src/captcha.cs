@@ -145,6 +145,7 @@ namespace cylaria.Control
 				gr.DrawString(T, f, brush, new PointF(x,y +(rnd.Next(13)-5)));
 				x = x+mrk.Width/2;
 			}
+			f.Dispose();
 		}
 
 		private void captcha_Load(object sender, System.EventArgs e)
@@ -165,6 +166,7 @@ namespace cylaria.Control
 					{
 						System.Drawing.Image img = System.Drawing.Image.FromFile(path);
 						pMap.DrawImage(img , 0 , 0 , W , H);
+						img.Dispose();
 					}
 					PointF pf = new PointF(rnd.Next(6) + 12 , 6 + rnd.Next(6));
 					Drawing(pMap , txt , pf , rnd);

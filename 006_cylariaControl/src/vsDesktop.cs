@@ -62,7 +62,7 @@ namespace cylaria.Control
                 else
                 {
                     string frame = GetFramePath(PortalUtils.CurrentSkinPath, dt.Rows[i]["FramePath"].ToString());
-                    if (frame != "")
+                    if (dt.Rows[i]["FramePath"].ToString() != "")
                     {
                         Frame pframe = (Frame)LoadControl(frame);
                         pframe.ActionID = Convert.ToInt32(dt.Rows[i]["ActionID"]);

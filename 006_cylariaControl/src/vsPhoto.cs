@@ -70,6 +70,8 @@ namespace cylaria.Control
 				Graphics g = Graphics.FromImage(objImage);
 				//Hien thi hinh trong khung
 				g.DrawImage(DefImage, 0, 0, wid, hei);
+				g.Dispose();
+				DefImage.Dispose();
 
 				// send the image to client and cleanup
 				Response.ContentType = "image/jpeg";

@@ -5,6 +5,7 @@ using System.Web.SessionState;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
+using System.Text.RegularExpressions;
 using cylaria.Core;
 using cylaria.Authentication;
 
@@ -167,7 +168,7 @@ namespace cylaria.Control
 			sql = sql.Replace("\r", " ");
 			sql = sql.Replace("\n", " ");
 			sql = sql.Replace("\t", " ");
-			sql = sql.Replace("GO", ";");
+			sql = Regex.Replace(sql, "(?<=^|\\s)GO(?=\\s|$)", ";");
 			DataFactory.Execute(sql);
 		}
         private void OracleRunScript()

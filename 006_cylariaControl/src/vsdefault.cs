@@ -158,7 +158,7 @@ namespace cylaria.Control
 				Page.Header.Title = val;
 				return;
 			}
-			string tag = "<meta name=\"" + tagname + "\" content=\"" + val + "\">";
+			string tag = "<meta name=\"" + tagname + "\" content=\"" + HttpUtility.HtmlAttributeEncode(val) + "\">";
 			LiteralControl ltr = FindInHead(tagname);
 			if (ltr!=null) ltr.Text = tag;
 			else phMetaData.Controls.Add(new LiteralControl("\r\n" + tag));
@@ -184,9 +184,9 @@ namespace cylaria.Control
 			{
 				string[] Data = meta.Split(' ');
 				meta = "";
-				for (int i=1; i<Data.Length; i++)
+				for (int i=0; i<Data.Length; i++)
 				{
-					if (Data[i].Trim().Length>0) meta += " " + Data[i];
+					if (Data[i].Trim().Length>0) meta += (meta == "" ? "" : " ") + Data[i];
 					if (meta.Length>250) break;
 				}
 			}
@@ -197,7 +197,7 @@ namespace cylaria.Control
 		{
 			AddSpecialTag("title", GetTitle());
 			AddSpecialTag("description" , GetMeta(CommonFunction.HtmlDescription));
-			AddSpecialTag("keyword" , GetMeta(CommonFunction.HtmlKeyword));
+			AddSpecialTag("keywords" , GetMeta(CommonFunction.HtmlKeyword));
 		}		
 	}
 }

@@ -39,6 +39,8 @@ namespace cylaria.Tests
 		public void AdminAddsAFramedWindow()
 		{
 			string actionID = Scalar("SELECT ID FROM SYS_Action WHERE Keyword = 'DocumentHtml'").ToString();
+			// A framed window without its frame is left out; the windows after it still show.
+			DataFactory.Execute("INSERT INTO SYS_Window (DesktopID, ActionID, Title, PanelSide, OrderIndex, UseFrame, FramePath) VALUES (1, @A, 'No frame', 'RightPanel', -1, 1, '')", new DataParameter("@A", Convert.ToInt32(actionID)));
 			string home = admin.Submit(admin.Get("/desktop/Home.aspx"), new Dictionary<string, string> {
 				{ "txtTitle", "Framed notes" }, { "ddlAction", actionID }, { "ddlPanel", "RightPanel" }, { "chkFrame", "on" } }, "btnAdd");
 			string right = Panel(home, "RightPanel");
@@ -46,6 +48,7 @@ namespace cylaria.Tests
 			Assert.Contains("javascript:_hideGroup(", right);
 			Assert.Contains("javascript:_showGroup(", right);
 			Assert.Equal("frame.ascx", Scalar("SELECT FramePath FROM SYS_Window WHERE Title = 'Framed notes' AND UseFrame = 1"));
+			DataFactory.Execute("DELETE FROM SYS_Window WHERE Title = 'No frame'");
 		}
 
 		[Fact]

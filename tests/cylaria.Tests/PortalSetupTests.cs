@@ -16,7 +16,7 @@ namespace cylaria.Tests
 		private static Dictionary<string, string> SetupForm(string admin, string password, string confirm)
 		{
 			return new Dictionary<string, string> {
-				{ "txtTitle", "Test Portal" }, { "txtDescription", "The portal of the tests" }, { "txtUserAdmin", admin },
+				{ "txtTitle", "Test Portal" }, { "txtDescription", "The \"portal\" of the tests" }, { "txtUserAdmin", admin },
 				{ "txtPassword", password }, { "txtConfirm", confirm }, { "txtFullName", "Admin" }, { "txtEmail", "admin@localhost" } };
 		}
 
@@ -40,7 +40,7 @@ namespace cylaria.Tests
 			Assert.Equal(1, Convert.ToInt32(DataFactory.ExecuteScalar("SELECT COUNT(UserName) FROM USR_Users WHERE UserName = 'admin' AND IsSuperAdmin = 1")));
 			Assert.Equal("Test Portal", DataFactory.ExecuteScalar("SELECT Title FROM SYS_Site WHERE SiteName = '127.0.0.1'"));
 			Assert.Matches("<title>\\s*Test Portal\\s*</title>", home);
-			Assert.Contains("<meta name=\"description\" content=\"The portal of the tests\">", home);
+			Assert.Contains("<meta name=\"description\" content=\"The &quot;portal&quot; of the tests\">", home);
 			string center = home.Substring(home.IndexOf("_CenterPanel"));
 			Assert.Contains("Your portal is installed.", center.Substring(0, center.IndexOf("</td>")));
 
