@@ -102,25 +102,28 @@ namespace cylaria.Core
 				switch(db_platform)
 				{
 					case "sql":
-						SqlConnection cnn = new SqlConnection(strConn);							//tao Connection
+						using (SqlConnection cnn = new SqlConnection(strConn))							//tao Connection
+						{
 						cnn.Open();
 								SqlCommand cmd = new SqlCommand(strSQL,cnn);				//tao Command
 								count = cmd.ExecuteNonQuery();							//thuc hien Command
-						// Close is reached only when the command succeeds. If Open,
-						// ExecuteNonQuery or the fill throws, control jumps to the catch with the
-						// connection still open.
+						// The using block closes the connection also when Open or ExecuteNonQuery
+						// throws.
 						cnn.Close();
+						}
 						break;
 					case "ora":
 						// Every '@' in the statement becomes ':' so SQL Server style "@name"
 						// markers bind as Oracle ":name" markers. Every '@' in string literals or
 						// other text is replaced as well.
 						strSQL = strSQL.Replace("@",":");
-						OracleConnection cnn_ora = new OracleConnection(strConn);							//tao Connection Oracle
+						using (OracleConnection cnn_ora = new OracleConnection(strConn))							//tao Connection Oracle
+						{
 						cnn_ora.Open();
 							OracleCommand cmd_ora = new OracleCommand(strSQL,cnn_ora);			//tao Command Oracle
 							count = cmd_ora.ExecuteNonQuery();							//thuc hien Command
 						cnn_ora.Close();
+						}
 						break;
 				}
 			}
@@ -149,7 +152,8 @@ namespace cylaria.Core
 				switch(db_platform)
 				{
 					case "sql":
-						SqlConnection cnn = new SqlConnection(strConn);							//tao Connection
+						using (SqlConnection cnn = new SqlConnection(strConn))							//tao Connection
+						{
 						cnn.Open();
 								SqlCommand cmd = new SqlCommand(strSQL,cnn);				//tao Command
 								if (param.NText)
@@ -166,10 +170,12 @@ namespace cylaria.Core
 									cmd.Parameters.Add(new SqlParameter(param.ParameterName, param.Value));	//them tham so vao
 								count = cmd.ExecuteNonQuery();							//thuc hien Command
 						cnn.Close();
+						}
 						break;
 					case "ora":
 						strSQL = strSQL.Replace("@",":");
-						OracleConnection cnn_ora = new OracleConnection(strConn);							//tao Connection Oracle
+						using (OracleConnection cnn_ora = new OracleConnection(strConn))							//tao Connection Oracle
+						{
 						cnn_ora.Open();
 							OracleCommand cmd_ora = new OracleCommand(strSQL,cnn_ora);			//tao Command Oracle
 							// The caller's DataParameter is renamed in place, so after this call
@@ -179,6 +185,7 @@ namespace cylaria.Core
 							cmd_ora.Parameters.Add(new OracleParameter(param.ParameterName, param.Value));	//them tham so vao
 							count = cmd_ora.ExecuteNonQuery();							//thuc hien Command
 						cnn_ora.Close();
+						}
 						break;
 				}
 			}
@@ -205,7 +212,8 @@ namespace cylaria.Core
 				switch(db_platform)
 				{
 					case "sql":
-						SqlConnection cnn = new SqlConnection(strConn);							//tao Connection
+						using (SqlConnection cnn = new SqlConnection(strConn))							//tao Connection
+						{
 						cnn.Open();
 								SqlCommand cmd = new SqlCommand(strSQL,cnn);				//tao Command
 								for (int i = 0; i < param.Length; i++ )
@@ -221,10 +229,12 @@ namespace cylaria.Core
 								}
 								count = cmd.ExecuteNonQuery();							//thuc hien Command
 						cnn.Close();
+						}
 						break;
 					case "ora":
 						strSQL = strSQL.Replace("@",":");
-						OracleConnection cnn_ora = new OracleConnection(strConn);							//tao Connection Oracle
+						using (OracleConnection cnn_ora = new OracleConnection(strConn))							//tao Connection Oracle
+						{
 						cnn_ora.Open();
 							OracleCommand cmd_ora = new OracleCommand(strSQL,cnn_ora);			//tao Command Oracle
 							for (int i = 0; i < param.Length; i++ )
@@ -234,6 +244,7 @@ namespace cylaria.Core
 							}
 							count = cmd_ora.ExecuteNonQuery();							//thuc hien Command
 						cnn_ora.Close();
+						}
 						break;
 				}
 			}
@@ -260,7 +271,8 @@ namespace cylaria.Core
 				switch(db_platform)
 				{
 					case "sql":
-						SqlConnection cnn = new SqlConnection(strConn);							//tao Connection
+						using (SqlConnection cnn = new SqlConnection(strConn))							//tao Connection
+						{
 						cnn.Open();
 								SqlCommand cmd = new SqlCommand(strSQL,cnn);				//tao Command
 								for (int i = 0; i < param.Count; i++ )
@@ -280,10 +292,12 @@ namespace cylaria.Core
 								}
 								count = cmd.ExecuteNonQuery();							//thuc hien Command
 						cnn.Close();
+						}
 						break;
 					case "ora":
 						strSQL = strSQL.Replace("@",":");
-						OracleConnection cnn_ora = new OracleConnection(strConn);							//tao Connection Oracle
+						using (OracleConnection cnn_ora = new OracleConnection(strConn))							//tao Connection Oracle
+						{
 						cnn_ora.Open();
 							OracleCommand cmd_ora = new OracleCommand(strSQL,cnn_ora);			//tao Command Oracle
 							for (int i = 0; i < param.Count; i++ )
@@ -296,6 +310,7 @@ namespace cylaria.Core
 							}
 							count = cmd_ora.ExecuteNonQuery();							//thuc hien Command
 						cnn_ora.Close();
+						}
 						break;
 				}
 			}
@@ -321,21 +336,25 @@ namespace cylaria.Core
 				switch(db_platform)
 				{
 					case "sql":
-						SqlConnection cnn = new SqlConnection(strConn);							//tao Connection
+						using (SqlConnection cnn = new SqlConnection(strConn))							//tao Connection
+						{
 						cnn.Open();
 						SqlCommand cmd = new SqlCommand(strSQL,cnn);				//tao Command
 						// Returns the first column of the first row; null when no row comes back,
 						// DBNull.Value when that cell is NULL.
 						obj = cmd.ExecuteScalar();							//thuc hien Command
 						cnn.Close();
+						}
 						break;
 					case "ora":
 						strSQL = strSQL.Replace("@",":");
-						OracleConnection cnn_ora = new OracleConnection(strConn);							//tao Connection Oracle
+						using (OracleConnection cnn_ora = new OracleConnection(strConn))							//tao Connection Oracle
+						{
 						cnn_ora.Open();
 						OracleCommand cmd_ora = new OracleCommand(strSQL,cnn_ora);			//tao Command Oracle
 						obj = cmd_ora.ExecuteScalar();							//thuc hien Command
 						cnn_ora.Close();
+						}
 						break;
 				}
 			}
@@ -362,7 +381,8 @@ namespace cylaria.Core
 				switch(db_platform)
 				{
 					case "sql":
-						SqlConnection cnn = new SqlConnection(strConn);							//tao Connection
+						using (SqlConnection cnn = new SqlConnection(strConn))							//tao Connection
+						{
 						cnn.Open();
 							SqlCommand cmd = new SqlCommand(strSQL,cnn);				//tao Command
 							// Unlike Execute, the ExecuteScalar, SelectTable, LoadPage and SP
@@ -371,16 +391,19 @@ namespace cylaria.Core
 							cmd.Parameters.Add(new SqlParameter(param.ParameterName, param.Value));	//them tham so vao
 							obj = cmd.ExecuteScalar();							//thuc hien Command
 						cnn.Close();
+						}
 						break;
 					case "ora":
 						strSQL = strSQL.Replace("@",":");
-						OracleConnection cnn_ora = new OracleConnection(strConn);							//tao Connection Oracle
+						using (OracleConnection cnn_ora = new OracleConnection(strConn))							//tao Connection Oracle
+						{
 						cnn_ora.Open();
 							OracleCommand cmd_ora = new OracleCommand(strSQL,cnn_ora);			//tao Command Oracle
 							param.ParameterName = param.ParameterName.Replace("@",":");	//doi ten cho phu hop voi ORACLE
 							cmd_ora.Parameters.Add(new OracleParameter(param.ParameterName, param.Value));	//them tham so vao
 							obj = cmd_ora.ExecuteScalar();							//thuc hien Command
 						cnn_ora.Close();
+						}
 						break;
 				}
 			}
@@ -407,7 +430,8 @@ namespace cylaria.Core
 				switch(db_platform)
 				{
 					case "sql":
-						SqlConnection cnn = new SqlConnection(strConn);							//tao Connection
+						using (SqlConnection cnn = new SqlConnection(strConn))							//tao Connection
+						{
 						cnn.Open();
 							SqlCommand cmd = new SqlCommand(strSQL,cnn);				//tao Command
 							for (int i = 0; i < param.Length; i++ )
@@ -416,10 +440,12 @@ namespace cylaria.Core
 							}
 							obj = cmd.ExecuteScalar();							//thuc hien Command
 						cnn.Close();
+						}
 						break;
 					case "ora":
 						strSQL = strSQL.Replace("@",":");
-						OracleConnection cnn_ora = new OracleConnection(strConn);							//tao Connection Oracle
+						using (OracleConnection cnn_ora = new OracleConnection(strConn))							//tao Connection Oracle
+						{
 						cnn_ora.Open();
 							OracleCommand cmd_ora = new OracleCommand(strSQL,cnn_ora);			//tao Command Oracle
 							for (int i = 0; i < param.Length; i++ )
@@ -429,6 +455,7 @@ namespace cylaria.Core
 							}
 							obj = cmd_ora.ExecuteScalar();							//thuc hien Command
 						cnn_ora.Close();
+						}
 						break;
 				}
 			}
@@ -455,7 +482,8 @@ namespace cylaria.Core
 				switch(db_platform)
 				{
 					case "sql":
-						SqlConnection cnn = new SqlConnection(strConn);							//tao Connection
+						using (SqlConnection cnn = new SqlConnection(strConn))							//tao Connection
+						{
 						cnn.Open();
 							SqlCommand cmd = new SqlCommand(strSQL,cnn);				//tao Command
 							for (int i = 0; i < param.Count; i++ )
@@ -465,10 +493,12 @@ namespace cylaria.Core
 							}
 							obj = cmd.ExecuteScalar();							//thuc hien Command
 						cnn.Close();
+						}
 						break;
 					case "ora":
 						strSQL = strSQL.Replace("@",":");
-						OracleConnection cnn_ora = new OracleConnection(strConn);							//tao Connection Oracle
+						using (OracleConnection cnn_ora = new OracleConnection(strConn))							//tao Connection Oracle
+						{
 						cnn_ora.Open();
 							OracleCommand cmd_ora = new OracleCommand(strSQL,cnn_ora);			//tao Command Oracle
 							for (int i = 0; i < param.Count; i++ )
@@ -479,6 +509,7 @@ namespace cylaria.Core
 							}
 							obj = cmd_ora.ExecuteScalar();							//thuc hien Command
 						cnn_ora.Close();
+						}
 						break;
 				}
 			}
@@ -506,21 +537,25 @@ namespace cylaria.Core
 				switch(db_platform)
 				{
 					case "sql":
-						SqlConnection cnn = new SqlConnection(strConn);							//tao Connection
+						using (SqlConnection cnn = new SqlConnection(strConn))							//tao Connection
+						{
 						cnn.Open();
 							SqlCommand cmd = new SqlCommand(strSQL,cnn);				//tao Command
 							SqlDataAdapter adapter = new SqlDataAdapter(cmd);		//tao Data Adapter
 							adapter.Fill(dt);
 						cnn.Close();
+						}
 						break;
 					case "ora":
 						strSQL = strSQL.Replace("@",":");
-						OracleConnection cnn_ora = new OracleConnection(strConn);							//tao Connection Oracle
+						using (OracleConnection cnn_ora = new OracleConnection(strConn))							//tao Connection Oracle
+						{
 						cnn_ora.Open();
 							OracleCommand cmd_ora = new OracleCommand(strSQL,cnn_ora);			//tao Command Oracle
 							OracleDataAdapter adapter_ora = new OracleDataAdapter(cmd_ora);		//tao Data Adapter
 							adapter_ora.Fill(dt);
 						cnn_ora.Close();
+						}
 						break;
 				}
 			}
@@ -547,7 +582,8 @@ namespace cylaria.Core
 				switch(db_platform)
 				{
 					case "sql":
-						SqlConnection cnn = new SqlConnection(strConn);							//tao Connection
+						using (SqlConnection cnn = new SqlConnection(strConn))							//tao Connection
+						{
 						cnn.Open();
 							SqlCommand cmd = new SqlCommand(strSQL,cnn);				//tao Command
 							SqlDataAdapter adapter = new SqlDataAdapter(cmd);		//tao Data Adapter
@@ -557,10 +593,12 @@ namespace cylaria.Core
 							cmd.Parameters.Add(new SqlParameter(param.ParameterName, param.Value));	//them tham so vao
 							adapter.Fill(dt);
 						cnn.Close();
+						}
 						break;
 					case "ora":
 						strSQL = strSQL.Replace("@",":");
-						OracleConnection cnn_ora = new OracleConnection(strConn);							//tao Connection Oracle
+						using (OracleConnection cnn_ora = new OracleConnection(strConn))							//tao Connection Oracle
+						{
 						cnn_ora.Open();
 							OracleCommand cmd_ora = new OracleCommand(strSQL,cnn_ora);			//tao Command Oracle
 							param.ParameterName = param.ParameterName.Replace("@",":");	//doi ten cho phu hop voi ORACLE
@@ -568,6 +606,7 @@ namespace cylaria.Core
 							OracleDataAdapter adapter_ora = new OracleDataAdapter(cmd_ora);		//tao Data Adapter
 							adapter_ora.Fill(dt);
 						cnn_ora.Close();
+						}
 						break;
 				}
 			}
@@ -594,7 +633,8 @@ namespace cylaria.Core
 				switch(db_platform)
 				{
 					case "sql":
-						SqlConnection cnn = new SqlConnection(strConn);							//tao Connection
+						using (SqlConnection cnn = new SqlConnection(strConn))							//tao Connection
+						{
 						cnn.Open();
 							SqlCommand cmd = new SqlCommand(strSQL,cnn);				//tao Command
 							for (int i = 0; i < param.Length; i++ )
@@ -605,10 +645,12 @@ namespace cylaria.Core
 							SqlDataAdapter adapter = new SqlDataAdapter(cmd);		//tao Data Adapter
 							adapter.Fill(dt);
 						cnn.Close();
+						}
 						break;
 					case "ora":
 						strSQL = strSQL.Replace("@",":");
-						OracleConnection cnn_ora = new OracleConnection(strConn);							//tao Connection Oracle
+						using (OracleConnection cnn_ora = new OracleConnection(strConn))							//tao Connection Oracle
+						{
 						cnn_ora.Open();
 							OracleCommand cmd_ora = new OracleCommand(strSQL,cnn_ora);			//tao Command Oracle
 							for (int i = 0; i < param.Length; i++ )
@@ -619,6 +661,7 @@ namespace cylaria.Core
 							OracleDataAdapter adapter_ora = new OracleDataAdapter(cmd_ora);		//tao Data Adapter
 							adapter_ora.Fill(dt);
 						cnn_ora.Close();
+						}
 						break;
 				}
 			}
@@ -645,7 +688,8 @@ namespace cylaria.Core
 				switch(db_platform)
 				{
 					case "sql":
-						SqlConnection cnn = new SqlConnection(strConn);							//tao Connection
+						using (SqlConnection cnn = new SqlConnection(strConn))							//tao Connection
+						{
 						cnn.Open();
 							SqlCommand cmd = new SqlCommand(strSQL,cnn);				//tao Command
 							for (int i = 0; i < param.Count; i++ )
@@ -657,10 +701,12 @@ namespace cylaria.Core
 							SqlDataAdapter adapter = new SqlDataAdapter(cmd);		//tao Data Adapter
 							adapter.Fill(dt);
 						cnn.Close();
+						}
 						break;
 					case "ora":
 						strSQL = strSQL.Replace("@",":");
-						OracleConnection cnn_ora = new OracleConnection(strConn);							//tao Connection Oracle
+						using (OracleConnection cnn_ora = new OracleConnection(strConn))							//tao Connection Oracle
+						{
 						cnn_ora.Open();
 							OracleCommand cmd_ora = new OracleCommand(strSQL,cnn_ora);			//tao Command Oracle
 							for (int i = 0; i < param.Count; i++ )
@@ -672,6 +718,7 @@ namespace cylaria.Core
 							OracleDataAdapter adapter_ora = new OracleDataAdapter(cmd_ora);		//tao Data Adapter
 							adapter_ora.Fill(dt);
 						cnn_ora.Close();
+						}
 						break;
 				}
 			}
@@ -699,7 +746,8 @@ namespace cylaria.Core
 				switch(db_platform)
 				{
 					case "sql":
-						SqlConnection cnn = new SqlConnection(strConn);							//tao Connection
+						using (SqlConnection cnn = new SqlConnection(strConn))							//tao Connection
+						{
 						cnn.Open();
 							SqlCommand cmd = new SqlCommand(strSQL,cnn);				//tao Command
 							SqlDataAdapter adapter = new SqlDataAdapter(cmd);		//tao Data Adapter
@@ -710,15 +758,18 @@ namespace cylaria.Core
 							// more, and page_size zero or more.
 							adapter.Fill(dst, startRecord, page_size, "result");
 						cnn.Close();
+						}
 						break;
 					case "ora":
 						strSQL = strSQL.Replace("@",":");
-						OracleConnection cnn_ora = new OracleConnection(strConn);							//tao Connection Oracle
+						using (OracleConnection cnn_ora = new OracleConnection(strConn))							//tao Connection Oracle
+						{
 						cnn_ora.Open();
 							OracleCommand cmd_ora = new OracleCommand(strSQL,cnn_ora);			//tao Command Oracle
 							OracleDataAdapter adapter_ora = new OracleDataAdapter(cmd_ora);		//tao Data Adapter
 							adapter_ora.Fill(dst, startRecord, page_size, "result");
 						cnn_ora.Close();
+						}
 						break;
 				}
 			}
@@ -749,17 +800,20 @@ namespace cylaria.Core
 				switch(db_platform)
 				{
 					case "sql":
-						SqlConnection cnn = new SqlConnection(strConn);							//tao Connection
+						using (SqlConnection cnn = new SqlConnection(strConn))							//tao Connection
+						{
 						cnn.Open();
 							SqlCommand cmd = new SqlCommand(strSQL,cnn);				//tao Command
 							SqlDataAdapter adapter = new SqlDataAdapter(cmd);		//tao Data Adapter
 							cmd.Parameters.Add(new SqlParameter(param.ParameterName, param.Value));	//them tham so vao
 							adapter.Fill(dst, startRecord, page_size, "result");
 						cnn.Close();
+						}
 						break;
 					case "ora":
 						strSQL = strSQL.Replace("@",":");
-						OracleConnection cnn_ora = new OracleConnection(strConn);							//tao Connection Oracle
+						using (OracleConnection cnn_ora = new OracleConnection(strConn))							//tao Connection Oracle
+						{
 						cnn_ora.Open();
 							OracleCommand cmd_ora = new OracleCommand(strSQL,cnn_ora);			//tao Command Oracle
 							param.ParameterName = param.ParameterName.Replace("@",":");	//doi ten cho phu hop voi ORACLE
@@ -767,6 +821,7 @@ namespace cylaria.Core
 							OracleDataAdapter adapter_ora = new OracleDataAdapter(cmd_ora);		//tao Data Adapter
 							adapter_ora.Fill(dst, startRecord, page_size, "result");
 						cnn_ora.Close();
+						}
 						break;
 				}
 			}
@@ -795,7 +850,8 @@ namespace cylaria.Core
 				switch(db_platform)
 				{
 					case "sql":
-						SqlConnection cnn = new SqlConnection(strConn);							//tao Connection
+						using (SqlConnection cnn = new SqlConnection(strConn))							//tao Connection
+						{
 						cnn.Open();
 							SqlCommand cmd = new SqlCommand(strSQL,cnn);				//tao Command
 							for (int i = 0; i < param.Length; i++ )
@@ -805,10 +861,12 @@ namespace cylaria.Core
 							SqlDataAdapter adapter = new SqlDataAdapter(cmd);		//tao Data Adapter
 							adapter.Fill(dst, startRecord, page_size, "result");
 						cnn.Close();
+						}
 						break;
 					case "ora":
 						strSQL = strSQL.Replace("@",":");
-						OracleConnection cnn_ora = new OracleConnection(strConn);							//tao Connection Oracle
+						using (OracleConnection cnn_ora = new OracleConnection(strConn))							//tao Connection Oracle
+						{
 						cnn_ora.Open();
 							OracleCommand cmd_ora = new OracleCommand(strSQL,cnn_ora);			//tao Command Oracle
 							for (int i = 0; i < param.Length; i++ )
@@ -819,6 +877,7 @@ namespace cylaria.Core
 							OracleDataAdapter adapter_ora = new OracleDataAdapter(cmd_ora);		//tao Data Adapter
 							adapter_ora.Fill(dst, startRecord, page_size, "result");
 						cnn_ora.Close();
+						}
 						break;
 				}
 			}
@@ -847,7 +906,8 @@ namespace cylaria.Core
 				switch(db_platform)
 				{
 					case "sql":
-						SqlConnection cnn = new SqlConnection(strConn);							//tao Connection
+						using (SqlConnection cnn = new SqlConnection(strConn))							//tao Connection
+						{
 						cnn.Open();
 							SqlCommand cmd = new SqlCommand(strSQL,cnn);				//tao Command
 							for (int i = 0; i < param.Count; i++ )
@@ -858,10 +918,12 @@ namespace cylaria.Core
 							SqlDataAdapter adapter = new SqlDataAdapter(cmd);		//tao Data Adapter
 							adapter.Fill(dst, startRecord, page_size, "result");
 						cnn.Close();
+						}
 						break;
 					case "ora":
 						strSQL = strSQL.Replace("@",":");
-						OracleConnection cnn_ora = new OracleConnection(strConn);							//tao Connection Oracle
+						using (OracleConnection cnn_ora = new OracleConnection(strConn))							//tao Connection Oracle
+						{
 						cnn_ora.Open();
 							OracleCommand cmd_ora = new OracleCommand(strSQL,cnn_ora);			//tao Command Oracle
 							for (int i = 0; i < param.Count; i++ )
@@ -873,6 +935,7 @@ namespace cylaria.Core
 							OracleDataAdapter adapter_ora = new OracleDataAdapter(cmd_ora);		//tao Data Adapter
 							adapter_ora.Fill(dst, startRecord, page_size, "result");
 						cnn_ora.Close();
+						}
 						break;
 				}
 			}
@@ -897,7 +960,8 @@ namespace cylaria.Core
 				
 				// The SP methods always use SqlClient whatever db_platform holds, so they only
 				// work against SQL Server.
-				SqlConnection cnn = new SqlConnection(strConn);
+				using (SqlConnection cnn = new SqlConnection(strConn))
+				{
 				cnn.Open();
 
 				SqlCommand cmd = new SqlCommand();
@@ -912,6 +976,7 @@ namespace cylaria.Core
 				// this DataTable.
 				adapter.Fill(dt);
 				cnn.Close();
+				}
 			}
 			catch(Exception er)
 			{
@@ -933,7 +998,8 @@ namespace cylaria.Core
 			{
 				GetConnection();
 				
-				SqlConnection cnn = new SqlConnection(strConn);
+				using (SqlConnection cnn = new SqlConnection(strConn))
+				{
 				cnn.Open();
 
 				SqlCommand cmd = new SqlCommand();
@@ -945,6 +1011,7 @@ namespace cylaria.Core
 				SqlDataAdapter adapter = new SqlDataAdapter(cmd);
 				adapter.Fill(dt);
 				cnn.Close();
+				}
 			}
 			catch(Exception er)
 			{
@@ -966,7 +1033,8 @@ namespace cylaria.Core
 			{
 				GetConnection();
 				
-				SqlConnection cnn = new SqlConnection(strConn);
+				using (SqlConnection cnn = new SqlConnection(strConn))
+				{
 				cnn.Open();
 
 				SqlCommand cmd = new SqlCommand();
@@ -981,6 +1049,7 @@ namespace cylaria.Core
 				SqlDataAdapter adapter = new SqlDataAdapter(cmd);
 				adapter.Fill(dt);
 				cnn.Close();
+				}
 			}
 			catch(Exception er)
 			{
@@ -1002,7 +1071,8 @@ namespace cylaria.Core
 			{
 				GetConnection();
 				
-				SqlConnection cnn = new SqlConnection(strConn);
+				using (SqlConnection cnn = new SqlConnection(strConn))
+				{
 				cnn.Open();
 
 				SqlCommand cmd = new SqlCommand();
@@ -1018,6 +1088,7 @@ namespace cylaria.Core
 				SqlDataAdapter adapter = new SqlDataAdapter(cmd);
 				adapter.Fill(dt);
 				cnn.Close();
+				}
 			}
 			catch(Exception er)
 			{
@@ -1038,7 +1109,8 @@ namespace cylaria.Core
 			{
 				GetConnection();
 				
-				SqlConnection cnn = new SqlConnection(strConn);
+				using (SqlConnection cnn = new SqlConnection(strConn))
+				{
 				cnn.Open();
 
 				SqlCommand cmd = new SqlCommand();
@@ -1050,6 +1122,7 @@ namespace cylaria.Core
 				// uses SET NOCOUNT ON.
 				count = cmd.ExecuteNonQuery();
 				cnn.Close();
+				}
 			}
 			catch(Exception er)
 			{
@@ -1071,7 +1144,8 @@ namespace cylaria.Core
 			{
 				GetConnection();
 				
-				SqlConnection cnn = new SqlConnection(strConn);
+				using (SqlConnection cnn = new SqlConnection(strConn))
+				{
 				cnn.Open();
 
 				SqlCommand cmd = new SqlCommand();
@@ -1082,6 +1156,7 @@ namespace cylaria.Core
 	
 				count = cmd.ExecuteNonQuery();
 				cnn.Close();
+				}
 			}
 			catch(Exception er)
 			{
@@ -1103,7 +1178,8 @@ namespace cylaria.Core
 			{
 				GetConnection();
 				
-				SqlConnection cnn = new SqlConnection(strConn);
+				using (SqlConnection cnn = new SqlConnection(strConn))
+				{
 				cnn.Open();
 
 				SqlCommand cmd = new SqlCommand();
@@ -1117,6 +1193,7 @@ namespace cylaria.Core
 				
 				count = cmd.ExecuteNonQuery();
 				cnn.Close();
+				}
 			}
 			catch(Exception er)
 			{
@@ -1138,7 +1215,8 @@ namespace cylaria.Core
 			{
 				GetConnection();
 				
-				SqlConnection cnn = new SqlConnection(strConn);
+				using (SqlConnection cnn = new SqlConnection(strConn))
+				{
 				cnn.Open();
 
 				SqlCommand cmd = new SqlCommand();
@@ -1153,6 +1231,7 @@ namespace cylaria.Core
 				
 				count = cmd.ExecuteNonQuery();
 				cnn.Close();
+				}
 			}
 			catch(Exception er)
 			{
@@ -1175,7 +1254,8 @@ namespace cylaria.Core
 			{
 				GetConnection();
 				
-				SqlConnection cnn = new SqlConnection(strConn);
+				using (SqlConnection cnn = new SqlConnection(strConn))
+				{
 				cnn.Open();
 
 				SqlCommand cmd = new SqlCommand();
@@ -1188,6 +1268,7 @@ namespace cylaria.Core
 				// "PAGETABLE", and Tables[0] below is the first table Fill adds.
 				adapter.Fill(dst, startRecord, page_size, "PAGETABLE");
 				cnn.Close();
+				}
 			}
 			catch(Exception er)
 			{
@@ -1211,7 +1292,8 @@ namespace cylaria.Core
 			{
 				GetConnection();
 				
-				SqlConnection cnn = new SqlConnection(strConn);
+				using (SqlConnection cnn = new SqlConnection(strConn))
+				{
 				cnn.Open();
 
 				SqlCommand cmd = new SqlCommand();
@@ -1223,6 +1305,7 @@ namespace cylaria.Core
 				SqlDataAdapter adapter = new SqlDataAdapter(cmd);
 				adapter.Fill(dst, startRecord, page_size, "PAGETABLE");
 				cnn.Close();
+				}
 			}
 			catch(Exception er)
 			{
@@ -1246,7 +1329,8 @@ namespace cylaria.Core
 			{
 				GetConnection();
 				
-				SqlConnection cnn = new SqlConnection(strConn);
+				using (SqlConnection cnn = new SqlConnection(strConn))
+				{
 				cnn.Open();
 
 				SqlCommand cmd = new SqlCommand();
@@ -1261,6 +1345,7 @@ namespace cylaria.Core
 				SqlDataAdapter adapter = new SqlDataAdapter(cmd);
 				adapter.Fill(dst, startRecord, page_size, "PAGETABLE");
 				cnn.Close();
+				}
 			}
 			catch(Exception er)
 			{
@@ -1285,7 +1370,8 @@ namespace cylaria.Core
 			{
 				GetConnection();
 				
-				SqlConnection cnn = new SqlConnection(strConn);
+				using (SqlConnection cnn = new SqlConnection(strConn))
+				{
 				cnn.Open();
 
 				SqlCommand cmd = new SqlCommand();
@@ -1301,6 +1387,7 @@ namespace cylaria.Core
 				SqlDataAdapter adapter = new SqlDataAdapter(cmd);
 				adapter.Fill(dst, startRecord, page_size, "PAGETABLE");
 				cnn.Close();
+				}
 			}
 			catch(Exception er)
 			{

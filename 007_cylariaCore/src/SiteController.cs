@@ -112,6 +112,7 @@ namespace cylaria.Core
 			}
 			catch (Exception ex)
 			{
+				MyTransaction.Rollback();
 				throw ex;				
 			}
 		}
