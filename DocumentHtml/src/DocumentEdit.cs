@@ -64,7 +64,6 @@ namespace DocumentHtml
                 // from the database on its next request.
                 string key = DocumentHtml.GetCacheKey(WindowID);
                 DataCache.RemoveCache(key);
-                DataCache.RemoveCache(key);
 
                 string url = WindowDesktopUrl();
                 // Redirect ends the response with ThreadAbortException, which the catch below also

@@ -58,8 +58,7 @@ namespace Forum
 			GenSitemapTopic(doc, topicdesk);
 			GenSitemapForum(doc,forumdesk);
 			
-			string xml = "<?xml version=\"1.0\" encoding=\"UTF-8\" ?>" + doc.OuterXml;
-			return xml;
+			return "<?xml version=\"1.0\" encoding=\"UTF-8\" ?>" + doc.OuterXml;
 		}
 
 		protected void Page_Load(object sender, System.EventArgs e)

@@ -26,8 +26,7 @@ namespace Forum
             // Only the text before the first underscore is read, e.g. "42_3" gives 42.
             string id = System.Web.HttpContext.Current.Request["ID"];
             string[] argv = id.Split('_');
-            int ret = Convert.ToInt32(argv[0]);
-            return ret;
+            return Convert.ToInt32(argv[0]);
         }
     }
 }

@@ -141,7 +141,7 @@ namespace Forum
 				int totalReply=Convert.ToInt32(val);
 				// Rounds up. 25 topics gives 25/10 = 2, and 2*10 < 25, so 3 pages. 20 topics gives
 				// 2 pages, and 0 topics gives 0.
-				int pagenum=Convert.ToInt32(totalReply/TOPIC_PER_PAGE);
+				int pagenum=totalReply/TOPIC_PER_PAGE;
 				if (pagenum*TOPIC_PER_PAGE<totalReply) pagenum++;
 				return pagenum;
 			}

@@ -163,7 +163,7 @@ namespace Forum
 			{
 			    int totalCount = Convert.ToInt32(objNum);
 
-                int pageNum = Convert.ToInt32(totalCount / pageSize);
+                int pageNum = totalCount / pageSize;
 			    if (pageNum*pageSize < totalCount) pageNum++;
 
 				return pageNum;
@@ -176,8 +176,6 @@ namespace Forum
 		public XmlDocument ShowForumXML(string forumID, int pg, bool isadmin, string topicdesk)
 		{
 			int startIndex = pg*10;
-		
-            vsPaging paging = new vsPaging();
 
             string cm = "SELECT * FROM FORUM_Topic " +
                         " WHERE (ForumID = @ForumID) " +
@@ -203,7 +201,7 @@ namespace Forum
 		     
         private void ListPageTopic(int totalreply, XmlDocument doc, XmlElement topic, string formatListPage)
         {
-            int pageNum = Convert.ToInt32(totalreply / 10);
+            int pageNum = totalreply / 10;
             if (pageNum * 10 < totalreply) pageNum++;
 	        
 			if (pageNum > 1)
@@ -293,7 +291,6 @@ namespace Forum
             //CREATE PAGING
             int pageSize = 10;
             int startIndex = pg*pageSize;
-			vsPaging paging = new vsPaging();
 
             //Replylist	cache		
             string cacheName = GetCacheName_ReplyList(topicID,pg);
@@ -309,7 +306,6 @@ namespace Forum
                         " WHERE (FORUM_Reply.TopicID = @TopicID)  " +
                         " ORDER BY FORUM_Reply.PostedDate "; 
             DataParameter p1 = new DataParameter("@TopicID", topicID);
-            startIndex = pg*pageSize;
             DataTable dt = DataFactory.LoadPage(cm, startIndex, pageSize, p1);
             
 			//Adding Reply Xml

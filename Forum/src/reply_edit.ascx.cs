@@ -102,8 +102,7 @@ namespace Forum
 					// Lay content
 					string idStr = Request.QueryString["ID"];
 
-					bool current = HttpContext.Current.User.Identity.IsAuthenticated;
-					if(!current)
+					if(!HttpContext.Current.User.Identity.IsAuthenticated)
 						Response.Redirect(UrlProvider.HomeUrl);
 
 					if ( ! this.HaveRight(idStr) ) return;

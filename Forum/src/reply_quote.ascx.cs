@@ -76,8 +76,7 @@ namespace Forum
 				try
 				{
 
-					bool current = HttpContext.Current.User.Identity.IsAuthenticated;
-					if(!current)
+					if(!HttpContext.Current.User.Identity.IsAuthenticated)
 						Response.Redirect(UrlProvider.HomeUrl);
 					
 					this.ViewState.Add("url", Request.UrlReferrer == null ? UrlProvider.HomeUrl : Request.UrlReferrer.PathAndQuery);

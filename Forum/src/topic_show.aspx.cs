@@ -183,7 +183,7 @@ namespace Forum
             object obj = DataFactory.ExecuteScalar(cmd, p1);
             int tr = Convert.ToInt32(obj);
             
-            int	pagenum = Convert.ToInt32(tr/10);
+            int	pagenum = tr/10;
             if(pagenum*10 < tr) pagenum++ ;
             
             string topicdesk = GetModuleSetting("topicdesk");
@@ -295,7 +295,6 @@ namespace Forum
                 if (Authenticate.CurrentUser.Staff)
                     curusername = ddlStaff.SelectedValue;
                                 
-				engine_xml x = new engine_xml();
 				engine_forum f = new engine_forum();					
 
                 int topicID = Utils.RequestID();

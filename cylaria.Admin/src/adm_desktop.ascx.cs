@@ -30,7 +30,6 @@ namespace cylaria.Admin
 		{
 			try
 			{
-				Authenticate auth = new Authenticate();
 				if (!Authenticate.IsAdmin) Response.Redirect(UrlProvider.HomeUrl);
 				string dir = "adm";
 				string action = "functions";

@@ -49,8 +49,7 @@ namespace cylaria.Admin
 			string fromDate = from.Year.ToString() + "-" + from.Month.ToString() + "-" + from.Day + " 0:0";
 			string toDate = to.Year.ToString() + "-" + to.Month.ToString() + "-" + to.Day + " 23:59";
 			string sql = "select username, registeddate from usr_users where (registeddate >= '" + fromDate + "') and (registeddate <= '" + toDate + "')"; 
-			DataTable registers = DataFactory.SelectTable(sql);
-			return registers;
+			return DataFactory.SelectTable(sql);
 		}
 		private XmlDocument GenList()
 		{

@@ -57,7 +57,7 @@ namespace cylaria.Admin
 					DataTable dtTable = DataFactory.SelectTable(sql);
 					ddlTable.DataSource = dtTable;
 					ddlTable.DataTextField = "TABLE_NAME";
-					ddlTable.DataTextField = "TABLE_NAME";
+					ddlTable.DataValueField = "TABLE_NAME";
 					ddlTable.DataBind();
 				}
 

@@ -34,7 +34,6 @@ namespace cylaria.Admin
 		{
 			try
 			{
-				string templateFile = Server.MapPath(this.ResolveUrl("~/portal/users/email_confirm_registration.htm"));
 				string body = CommonFunction.ToHtmlContent(txtContent.Text);
 				CommonFunction.SendMail(txtTo.Text, txtSubject.Text, body);
 			}

@@ -101,7 +101,6 @@ namespace cylaria.Admin
 		{
 			try
 			{
-				Authenticate auth = new Authenticate();
 				if (!Authenticate.IsAdmin) Response.Redirect(UrlProvider.HomeUrl);
 				if (!this.Page.IsPostBack)
 				{

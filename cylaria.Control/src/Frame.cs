@@ -37,7 +37,6 @@ namespace cylaria.Control
                     w.Domain = this.Domain;
                     w.Action = this.Action;
                     w.Title = lblTitle.Text;
-                    Authenticate authen = new Authenticate();
                     if (Authenticate.IsAdmin)
                         w.ShowAdminMenu();
                     Body.Controls.Add(w);

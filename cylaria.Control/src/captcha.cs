@@ -26,7 +26,7 @@ namespace cylaria.Control
 		{
 			int nWidth = bmp.Width;
 			int nHeight = bmp.Height;
-			double nAmplitude = (double)rnd.Next(5, 20) * (rnd.Next(3) == 1 ? 1 : -1);
+			double nAmplitude = rnd.Next(5, 20) * (rnd.Next(3) == 1 ? 1 : -1);
 
 			Bitmap oldBmp = (Bitmap) bmp.Clone();
 			try
@@ -35,8 +35,8 @@ namespace cylaria.Control
 				{
 					for (int x = 0; x < nWidth; ++x)
 					{
-						int xo = (int)((double)x + nAmplitude * Math.Sin(Math.PI * y / (double)60));
-						int yo = (int)((double)y + nAmplitude * Math.Cos(Math.PI * x / (double)64));
+						int xo = (int)(x + nAmplitude * Math.Sin(Math.PI * y / 60));
+						int yo = (int)(y + nAmplitude * Math.Cos(Math.PI * x / 64));
 						if (xo < 0 || xo >= nWidth)
 							xo = 0;
 						if (yo < 0 || yo >= nHeight)
@@ -49,7 +49,7 @@ namespace cylaria.Control
 			finally
 			{
 				if (oldBmp != null)
-					((IDisposable)oldBmp).Dispose();
+					oldBmp.Dispose();
 			}
 
 			return bmp;

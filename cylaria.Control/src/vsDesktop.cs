@@ -68,7 +68,7 @@ namespace cylaria.Control
                         pframe.ActionID = Convert.ToInt32(dt.Rows[i]["ActionID"]);
                         pframe.WindowID = Convert.ToInt32(dt.Rows[i]["ID"]);
                         pframe.Panel = dt.Rows[i]["PanelSide"].ToString();
-                        pframe.ControlPath = UrlProvider.RootFolder + dt.Rows[i]["ControlPath"].ToString();;
+                        pframe.ControlPath = UrlProvider.RootFolder + dt.Rows[i]["ControlPath"].ToString();
                         pframe.DesktopID = dt.Rows[i]["DesktopID"].ToString();
                         pframe.Domain = dt.Rows[i]["Domain"].ToString();
                         pframe.Action = dt.Rows[i]["Action"].ToString();
@@ -187,8 +187,6 @@ namespace cylaria.Control
         {
             try
             {
-                cylaria.Authentication.Authenticate authen = new cylaria.Authentication.Authenticate();
-
                 bool isadmin = cylaria.Authentication.Authenticate.IsAdminSite;
                 if ((Request.QueryString["mode"] != null)
                     && (Request.QueryString["mode"].ToLower() == "drag")

@@ -238,8 +238,7 @@ namespace cylaria.Control
                             //skip
                             break;
                         default:
-                            bool odb = CheckUserTableExist();
-                            if (odb) Response.Redirect(UrlProvider.HomeUrl);
+                            if (CheckUserTableExist()) Response.Redirect(UrlProvider.HomeUrl);
                             break;
                     }
 					

@@ -39,11 +39,9 @@ namespace cylaria.Control
 				AddSpecialTag("title" , desktop.Title);
 				AddSpecialTag("description" , desktop.Description);
 
-				string DesktopPath = "";
 				if (desktop.DesktopPath!="")
 				{
-					DesktopPath = PortalUtils.CurrentSkinPath + desktop.DesktopPath;
-					return DesktopPath;
+					return PortalUtils.CurrentSkinPath + desktop.DesktopPath;
 				}
 				else return PortalUtils.CurrentSkinPath + "default.ascx";
 			}
@@ -82,8 +80,7 @@ namespace cylaria.Control
 			else transfer_to_site();
 
 			// second and optional
-			bool admin = Authenticate.IsAdmin;
-			if (admin)
+			if (Authenticate.IsAdmin)
 			{
 				UserControl ucAdmin = (UserControl)LoadControl(UrlProvider.RootFolder + "/portal/controls/panel_admin.ascx");
 				phAdmin.Controls.Add(ucAdmin);
@@ -173,8 +170,7 @@ namespace cylaria.Control
 
 		private string GetTitle()
 		{
-			string txt = RemoveSpecialChar(CommonFunction.HtmlTitle);
-			return txt;
+			return RemoveSpecialChar(CommonFunction.HtmlTitle);
 		}
 
 		private string GetMeta(string meta)

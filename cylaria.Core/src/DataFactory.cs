@@ -284,7 +284,7 @@ namespace cylaria.Core
 										// The ArrayList overloads cast every element to
 										// DataParameter; any other element type throws
 										// InvalidCastException before the command runs.
-										prm.ParameterName=p.ParameterName;prm.SqlDbType=SqlDbType.NText;prm.Size=len_ntext;prm.Value=((DataParameter)param[i]).Value.ToString();
+										prm.ParameterName=p.ParameterName;prm.SqlDbType=SqlDbType.NText;prm.Size=len_ntext;prm.Value=p.Value.ToString();
 										cmd.Parameters.Add(prm);
 									}
 									else

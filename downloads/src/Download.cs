@@ -47,7 +47,7 @@ namespace downloads
 		{
 			string sql="update downloads set downloads = downloads + 1 where id=@id";
 			DataParameter parar=new DataParameter("@id",id);
-			object or=DataFactory.Execute(sql,parar);
+			DataFactory.Execute(sql,parar);
 		
 		}
 		public void ProcessRequest(HttpContext context)

@@ -69,7 +69,7 @@ namespace downloads
 				parars[2]=new DataParameter("@Description",txtDescription.Text.Trim());
 				parars[3]=new DataParameter("@Username",Authenticate.UserName);
 				parars[4]=new DataParameter("@PostedDate",DateTime.Now);
-				parars[5]=new DataParameter("@Downloads",Convert.ToInt32("0"));
+				parars[5]=new DataParameter("@Downloads",0);
 																										   
 				DataFactory.Execute(sql,parars);
 				Response.Redirect("/");
