@@ -286,8 +286,8 @@ namespace Forum
 
         public static bool EditMemberInfoRight(string dataUserName)
         {
-            bool IsAdmin = cylaria.Authentication.Authenticate.IsEditor;
-            if (IsAdmin) return true;
+            bool IsEditor = cylaria.Authentication.Authenticate.IsEditor;
+            if (IsEditor) return true;
             else
             {
                 if (cylaria.Authentication.Authenticate.UserName == dataUserName) return true;

@@ -89,15 +89,15 @@ namespace Forum
 			// The cache key is "CategoryName" plus the id, for example "CategoryName5". Only names
 			// that are found get cached. An unknown id returns "" and queries the database on
 			// every call. This method never refreshes a cached entry.
-			string cacheStr="CategoryName"+catID;
-			object cacheStr1=DataCache.GetCache(cacheStr);
-			if (cacheStr1!=null) return (string)cacheStr1;
-			string catname="SELECT CategoryName FROM FORUM_Category WHERE CategoryID=@CategoryID";
+			string cacheKey="CategoryName"+catID;
+			object cached=DataCache.GetCache(cacheKey);
+			if (cached!=null) return (string)cached;
+			string sql="SELECT CategoryName FROM FORUM_Category WHERE CategoryID=@CategoryID";
 			DataParameter par=new DataParameter("@CategoryID",catID);
-			object val =DataFactory.ExecuteScalar(catname, par);
+			object val =DataFactory.ExecuteScalar(sql, par);
 			if (val!=null)
 			{
-				cylaria.Core.DataCache.SetCache(cacheStr,val.ToString());
+				cylaria.Core.DataCache.SetCache(cacheKey,val.ToString());
 				return val.ToString();
 			}
 			else return "";
@@ -112,15 +112,15 @@ namespace Forum
 		{
 			// Cached the same way as category names, with keys like "ForumName3". An unknown id
 			// returns "" and is not cached.
-			string cacheStr="ForumName"+forumID;
-			object cacheStr1=DataCache.GetCache(cacheStr);
-			if (cacheStr1!=null) return (string)cacheStr1;
-			string forum="SELECT ForumName FROM FORUM_Forum WHERE ForumID=@ForumID";
+			string cacheKey="ForumName"+forumID;
+			object cached=DataCache.GetCache(cacheKey);
+			if (cached!=null) return (string)cached;
+			string sql="SELECT ForumName FROM FORUM_Forum WHERE ForumID=@ForumID";
 			DataParameter par=new DataParameter("@ForumID", forumID);
-			object val=DataFactory.ExecuteScalar(forum,par);
+			object val=DataFactory.ExecuteScalar(sql,par);
 			if (val!=null)
 			{
-				cylaria.Core.DataCache.SetCache(cacheStr,val.ToString());
+				cylaria.Core.DataCache.SetCache(cacheKey,val.ToString());
 				return val.ToString();
 			}
 			return "";
@@ -138,11 +138,11 @@ namespace Forum
 			object val=DataFactory.ExecuteScalar(sql,par);
 			if (val!=null)
 			{
-				int totalReply=Convert.ToInt32(val);
+				int totalTopic=Convert.ToInt32(val);
 				// Rounds up. 25 topics gives 25/10 = 2, and 2*10 < 25, so 3 pages. 20 topics gives
 				// 2 pages, and 0 topics gives 0.
-				int pagenum=totalReply/TOPIC_PER_PAGE;
-				if (pagenum*TOPIC_PER_PAGE<totalReply) pagenum++;
+				int pagenum=totalTopic/TOPIC_PER_PAGE;
+				if (pagenum*TOPIC_PER_PAGE<totalTopic) pagenum++;
 				return pagenum;
 			}
 			return 0;
@@ -351,7 +351,7 @@ namespace Forum
 		/// </summary>
 		/// <param name="topicID"></param>
 		/// <returns></returns>
-		public string ForumID2(int topicID) 
+		public string TopicForumID(int topicID) 
 		{
 			// Returns "" when the topic does not exist.
 			string sql="SELECT ForumID FROM FORUM_Topic WHERE (TopicID = @TopicID)";

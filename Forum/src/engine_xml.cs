@@ -193,9 +193,9 @@ namespace Forum
 		{
 			string	vnstr = CommonFunction.ascii (tieude).Replace(" ","_");
 			string str = "~!@#$%^&*()+<>?:\"{}|`-=[];',./\\";
-			char[] str1 = str.ToCharArray();
-			for (int i=0;i<str1.Length;i++)
-				vnstr= vnstr.Replace(str1[i].ToString(),"");
+			char[] chars = str.ToCharArray();
+			for (int i=0;i<chars.Length;i++)
+				vnstr= vnstr.Replace(chars[i].ToString(),"");
 			return vnstr;
 		}		
 		     
@@ -300,7 +300,7 @@ namespace Forum
                 if ( cache != null )   return (XmlDocument) cache;
             }            
 
-            //LAODING REPLY TABLE
+            //LOADING REPLY TABLE
             string cm = "SELECT FORUM_Reply.*, FORUM_Member.*  " +
                         " FROM FORUM_Reply LEFT OUTER JOIN  FORUM_Member ON FORUM_Reply.UserName = FORUM_Member.UserName  " +
                         " WHERE (FORUM_Reply.TopicID = @TopicID)  " +

@@ -30,8 +30,8 @@ namespace Forum
 
                     lnkCatNew.NavigateUrl = UrlProvider.AdminUrl("fr_category", "edit");
 
-                    engine_xml ex = new engine_xml();
-                    XmlDocument xmlData = ex.AdminXML(forumdesk);
+                    engine_xml eng = new engine_xml();
+                    XmlDocument xmlData = eng.AdminXML(forumdesk);
 
                     //bind ra xml
                     string templatePath = this.ResolveUrl("~/desktops/forum/template/forum_admin.xsl");

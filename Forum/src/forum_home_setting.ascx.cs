@@ -50,14 +50,14 @@ namespace Forum
                     PortalUtils.FillDesktops(ddlTopic);
                     PortalUtils.FillDesktops(ddlSearch);
                     //Load data
-                    string desktop1 = GetModuleSetting("homedesk");
-                    if (desktop1 != "") ddlHome.SelectedValue = desktop1;
-                    string desktop2 = GetModuleSetting("forumdesk");
-                    if (desktop2 != "") ddlForum.SelectedValue = desktop2;
-                    string desktop3 = GetModuleSetting("topicdesk");
-                    if (desktop3 != "") ddlTopic.SelectedValue = desktop3;
-                    string desktop4 = GetModuleSetting("searchdesk");
-                    if (desktop4 != "") ddlSearch.SelectedValue = desktop4;
+                    string homedesk = GetModuleSetting("homedesk");
+                    if (homedesk != "") ddlHome.SelectedValue = homedesk;
+                    string forumdesk = GetModuleSetting("forumdesk");
+                    if (forumdesk != "") ddlForum.SelectedValue = forumdesk;
+                    string topicdesk = GetModuleSetting("topicdesk");
+                    if (topicdesk != "") ddlTopic.SelectedValue = topicdesk;
+                    string searchdesk = GetModuleSetting("searchdesk");
+                    if (searchdesk != "") ddlSearch.SelectedValue = searchdesk;
                     string skin = GetModuleSetting("skin");
                     if (skin != "") ddlSkin.SelectedValue = skin;
                 }

@@ -24,10 +24,10 @@ namespace Forum
         {
             if (this.Request.IsAuthenticated)
             {
-                bool IsStaff = Authenticate.IsEditor;
+                bool IsEditor = Authenticate.IsEditor;
                 bool IsAdmin = Authenticate.IsAdmin;
                 bool IsMod = false;
-                return (IsAdmin || IsMod) ? true : IsStaff;
+                return (IsAdmin || IsMod) ? true : IsEditor;
             }
             return false;
         }

@@ -23,12 +23,12 @@ namespace Forum
         {
             int PageSize = CommonFunction.PageSize;
             int beginrow = pg * PageSize;
-            string SQLCommmand =
+            string SQLCommand =
                 "SELECT     u.UserName, u.Fullname, u.Email, u.RegistedDate, m.Posts, m.Slogan, m.ImageUrl " +
                 " FROM USR_Users u LEFT OUTER JOIN FORUM_Member m ON u.UserName = m.UserName " +
                 "ORDER BY RegistedDate DESC";
 
-            DataTable tbl = DataFactory.LoadPage(SQLCommmand, beginrow, PageSize);
+            DataTable tbl = DataFactory.LoadPage(SQLCommand, beginrow, PageSize);
             XmlDocument doc = new XmlDocument();
 
             XmlElement body = CommonFunction.LoadRootNode(doc, "<memberlist></memberlist>");

@@ -25,8 +25,8 @@ namespace Forum
         {
             string jsimage = MemberController.jsImage(this.txtImageUrl.ClientID);
             this.Page.ClientScript.RegisterClientScriptBlock(typeof(string), "setvalue", jsimage);
-            string imgSorce = this.ResolveUrl("~/desktops/forum/avatar.aspx");
-            this.lnkImage.NavigateUrl = "javascript:popup2('" + imgSorce + "', 500, 400);";
+            string imgSource = this.ResolveUrl("~/desktops/forum/avatar.aspx");
+            this.lnkImage.NavigateUrl = "javascript:popup2('" + imgSource + "', 500, 400);";
         }
         protected void Page_Load(object sender, EventArgs e)
         {

@@ -83,8 +83,8 @@ namespace Forum
 
 					// Lay content
 					engine_forum ef = new engine_forum();
-					string RepliID =  Request.QueryString["ID"];
-					string reply = ef.ReplyContent(RepliID);
+					string replyID =  Request.QueryString["ID"];
+					string reply = ef.ReplyContent(replyID);
 					this.txtContent.Text = "[quote]" + reply + "\r\n[/quote]";
 					 
 					this.RegistJavascriptEditor();

@@ -24,7 +24,7 @@ namespace Forum
         private bool HaveRight(int topicID)
         {
             engine_forum DBForum = new engine_forum();
-            string ForumID = DBForum.ForumID2(topicID);
+            string ForumID = DBForum.TopicForumID(topicID);
             if (DBForum.IsMOD(ForumID))
                 return true;
             return false;

@@ -143,7 +143,7 @@ namespace Forum
             engine_forum e = new engine_forum();
             engine_xml x = new engine_xml();
 
-            string forumID = e.ForumID2(topicID);
+            string forumID = e.TopicForumID(topicID);
             bool ismod = false;
             
             if (Request.IsAuthenticated)

@@ -19,16 +19,16 @@ namespace Forum
 
 		private XmlDocument GenList()
 		{
-			object cacheStr=DataCache.GetCache(CACHE_LATEST_TOPIC);
-			if (cacheStr!=null) return (XmlDocument)cacheStr;
+			object cache=DataCache.GetCache(CACHE_LATEST_TOPIC);
+			if (cache!=null) return (XmlDocument)cache;
 
-			string turldesk=base.GetModuleSetting("topicdesk");
+			string topicdesk=base.GetModuleSetting("topicdesk");
 			// When the setting is empty, a notice is written, null is returned and nothing is
 			// cached, so every load checks again.
-			if (turldesk!="")
+			if (topicdesk!="")
 			{
-				engine_xml local=new engine_xml();
-				XmlDocument xmlDoc=local.LastestTopicXML(turldesk);
+				engine_xml eng=new engine_xml();
+				XmlDocument xmlDoc=eng.LastestTopicXML(topicdesk);
 				DataCache.SetCache(CACHE_LATEST_TOPIC,xmlDoc);
 				return xmlDoc;
 			}

@@ -31,7 +31,7 @@ namespace cylaria.Admin
 			//
 			// CODEGEN: This call is required by the ASP.NET Web Form Designer.
 			//
-			this.Load += new EventHandler(adm_funtions_Load);
+			this.Load += new EventHandler(adm_functions_Load);
 			btnClearCache.Click += new EventHandler(btnClearCache_Click);
 			base.OnInit(e);
 		}
@@ -52,7 +52,7 @@ namespace cylaria.Admin
 			}
 		}
 
-		private void adm_funtions_Load(object sender, System.EventArgs e)
+		private void adm_functions_Load(object sender, System.EventArgs e)
 		{
 			if (!this.Page.IsPostBack)
 			{

@@ -110,7 +110,7 @@ namespace cylaria.Control
 			return new Font(family , 20 , style);
 		}
 
-		private string randonImage(Random rnd)
+		private string randomImage(Random rnd)
 		{
 			int a = rnd.Next(4);
 			string path = this.Server.MapPath(this.ResolveUrl("~/images/captcha_00.jpg"));
@@ -161,7 +161,7 @@ namespace cylaria.Control
 					int W = 140; int H = 60;
 					System.Drawing.Bitmap pImg = new System.Drawing.Bitmap(W , H);
 					System.Drawing.Graphics pMap = System.Drawing.Graphics.FromImage(pImg);
-					string path = randonImage(rnd);
+					string path = randomImage(rnd);
 					if (File.Exists(path))
 					{
 						System.Drawing.Image img = System.Drawing.Image.FromFile(path);

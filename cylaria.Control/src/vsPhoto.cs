@@ -36,13 +36,13 @@ namespace cylaria.Control
 		{
 			if (code != "")
 			{
-				string[] aa = Directory.GetFiles(Server.MapPath("/upload/"), code + "*");
-				if (aa.Length > 0)
-					return aa[0];
+				string[] files = Directory.GetFiles(Server.MapPath("/upload/"), code + "*");
+				if (files.Length > 0)
+					return files[0];
 			}
 			return "";
 		}
-		private void CaculationSize(int imgWid, int imgHei)
+		private void CalculateSize(int imgWid, int imgHei)
 		{
 			if (wid == 0 && hei == 0)
 			{
@@ -65,7 +65,7 @@ namespace cylaria.Control
 			if (File.Exists(file))
 			{
 				System.Drawing.Image DefImage = System.Drawing.Image.FromFile(file);
-				CaculationSize(DefImage.Width, DefImage.Height);
+				CalculateSize(DefImage.Width, DefImage.Height);
 				Bitmap objImage = new Bitmap(wid, hei);
 				Graphics g = Graphics.FromImage(objImage);
 				//Hien thi hinh trong khung
