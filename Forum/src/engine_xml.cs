@@ -154,7 +154,7 @@ namespace Forum
         
         public int CountPageTopic(int topicID)
 		{
-            int pageSize = 10;
+            int pageSize = engine_forum.REPLY_PER_PAGE;
             string sql = "SELECT Count(ReplyID) FROM FORUM_Reply WHERE TopicID=@TopicID";
             DataParameter p1 = new DataParameter("@TopicID", topicID);
             
@@ -175,13 +175,13 @@ namespace Forum
 
 		public XmlDocument ShowForumXML(string forumID, int pg, bool isadmin, string topicdesk)
 		{
-			int startIndex = pg*10;
+			int startIndex = pg*engine_forum.TOPIC_PER_PAGE;
 
             string cm = "SELECT * FROM FORUM_Topic " +
                         " WHERE (ForumID = @ForumID) " +
                         " ORDER BY AlwayTop DESC, ModifyDate DESC"; 
             DataParameter p1 = new DataParameter("@ForumID", forumID);
-            DataTable dt = DataFactory.LoadPage(cm, startIndex, 10, p1);
+            DataTable dt = DataFactory.LoadPage(cm, startIndex, engine_forum.TOPIC_PER_PAGE, p1);
 
 			XmlDocument doc = GenListTopic(dt, isadmin, topicdesk);
             
@@ -201,8 +201,8 @@ namespace Forum
 		     
         private void ListPageTopic(int totalreply, XmlDocument doc, XmlElement topic, string formatListPage)
         {
-            int pageNum = totalreply / 10;
-            if (pageNum * 10 < totalreply) pageNum++;
+            int pageNum = totalreply / engine_forum.REPLY_PER_PAGE;
+            if (pageNum * engine_forum.REPLY_PER_PAGE < totalreply) pageNum++;
 	        
 			if (pageNum > 1)
 			{
@@ -289,7 +289,7 @@ namespace Forum
             CommonFunction.AddNode(doc, root, "TID", topicID.ToString());
 
             //CREATE PAGING
-            int pageSize = 10;
+            int pageSize = engine_forum.REPLY_PER_PAGE;
             int startIndex = pg*pageSize;
 
             //Replylist	cache		

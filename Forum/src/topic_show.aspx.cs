@@ -183,8 +183,8 @@ namespace Forum
             object obj = DataFactory.ExecuteScalar(cmd, p1);
             int tr = Convert.ToInt32(obj);
             
-            int	pagenum = tr/10;
-            if(pagenum*10 < tr) pagenum++ ;
+            int	pagenum = tr/engine_forum.REPLY_PER_PAGE;
+            if(pagenum*engine_forum.REPLY_PER_PAGE < tr) pagenum++ ;
             
             string topicdesk = GetModuleSetting("topicdesk");
             string str = UrlProvider.DesktopUrl(topicdesk, topicID.ToString());
